@@ -1,0 +1,56 @@
+using System.Collections.Generic;
+using System.Linq;
+
+namespace BrireZo.Mobile.Domain
+{
+    /// <summary>
+    /// Wraps an entity together with the validation results the server returned for it.
+    /// </summary>
+    public class ODataResult<T>
+    {
+        public T Entity { get; set; }
+
+        public IEnumerable<ValidationResultInfo> ValidationResult { get; set; }
+    }
+
+    public static class ODataResultHelper
+    {
+        /// <summary>
+        /// Maps the first member name of each result to its message. Results with no member names
+        /// or no message are skipped. A second message for the same member name throws, because
+        /// Dictionary.Add rejects duplicate keys.
+        /// </summary>
+        public static Dictionary<string, string> FlattenErrors(this IEnumerable<ValidationResultInfo> validationResults)
+        {
+            var result = new Dictionary<string, string>();
+
+            foreach (var validationResult in
+                validationResults.Where(
+                    x => x.SourceMemberNames.Any() && !string.IsNullOrEmpty(x.Message)))
+            {
+                result.Add(validationResult.SourceMemberNames.First(), validationResult.Message);
+            }
+            return result;
+        }
+    }
+
+    public class ValidationResultInfo
+    {
+        public ValidationResultInfo()
+        {
+        }
+
+        /// <summary>
+        /// Properties may be empty, and FlattenErrors then skips this result.
+        /// </summary>
+        public ValidationResultInfo(string message, params string[] properties)
+        {
+            Message = message;
+            SourceMemberNames = properties;
+        }
+
+        public string Message { get; private set; }
+
+        public IEnumerable<string> SourceMemberNames { get; private set; }
+    }
+}

@@ -1,0 +1,76 @@
+using System;
+using BrireZo.Mobile.Domain;
+
+namespace TransportTicketApp
+{
+    /// <summary>
+    /// Reads the latitude from the application's last known location; when it has none, it reports
+    /// that location is required and marks itself invalid.
+    /// </summary>
+    public class LatitudePropertyBehavior : IPropertyBehavior
+    {
+        public ILocationRequiredHandler DisplayErrorAction { get; set; }
+        public IPropertiesContainer PropertiesContainer { get; set; }
+        public bool IsValid { get; set; } = true;
+
+        public LatitudePropertyBehavior(ILocationRequiredHandler displayError)
+        {
+            this.DisplayErrorAction = displayError;
+        }
+
+        public void ClearErrors() { }
+        public void DisplayError(string error)
+        {
+            DisplayErrorAction?.OnLocationRequired();
+            IsValid = false;
+        }
+        public object Get()
+        {
+            if(TransportTicketApplication.LastLocation == null)
+            {
+                DisplayErrorAction?.OnLocationRequired();
+                IsValid = false;
+            }
+            // With no location this returns 0, which gives a value of 0 rather than an empty one.
+            return TransportTicketApplication.LastLocation?.Latitude ?? 0;
+        }
+        public void OnLoadingChanged(bool isLoading) { }
+        public void Set(object value) { }
+        public void OnModelSaved(Guid id) { }
+    }
+
+    /// <summary>
+    /// Mirrors the latitude behavior for the longitude.
+    /// </summary>
+    public class LongitudePropertyBehavior : IPropertyBehavior
+    {
+        public ILocationRequiredHandler DisplayErrorAction { get; set; }
+        public IPropertiesContainer PropertiesContainer { get; set; }
+        public bool IsValid { get; set; } = true;
+
+        public LongitudePropertyBehavior(ILocationRequiredHandler displayError)
+        {
+            this.DisplayErrorAction = displayError;
+        }
+
+        public void ClearErrors() { }
+        public void DisplayError(string error)
+        {
+            DisplayErrorAction?.OnLocationRequired();
+            IsValid = false;
+        }
+        public object Get()
+        {
+            if(TransportTicketApplication.LastLocation == null)
+            {
+                DisplayErrorAction?.OnLocationRequired();
+                IsValid = false;
+            }
+            // Unlike the latitude, this returns null when no location is known.
+            return TransportTicketApplication.LastLocation?.Longitude;
+        }
+        public void OnLoadingChanged(bool isLoading) { }
+        public void Set(object value) { }
+        public void OnModelSaved(Guid id) { }
+    }
+}
