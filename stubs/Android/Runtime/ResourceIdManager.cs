@@ -1,0 +1,7 @@
+namespace Android.Runtime
+{
+    public static class ResourceIdManager
+    {
+        public static void UpdateIdValues() { }
+    }
+}
