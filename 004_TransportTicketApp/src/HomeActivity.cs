@@ -14,7 +14,6 @@ using AndroidX.AppCompat.Widget;
 using AldeVia.AndroidLibrary;
 using AldeVia.AndroidLibrary.Adapters;
 using AldeVia.AndroidLibrary.GeoBase;
-using AldeVia.AndroidLibrary.DialogueFragment;
 using BrireZo.Mobile.Domain;
 using TransportTicketApp.Code;
 using TransportTicketApp.Pages;

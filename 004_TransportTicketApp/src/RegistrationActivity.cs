@@ -6,7 +6,6 @@ using Android.Views.InputMethods;
 using Android.Widget;
 using AndroidX.Fragment.App;
 using TransportTicketApp.Pages;
-using TransportTicketApp.Util;
 
 namespace TransportTicketApp
 {

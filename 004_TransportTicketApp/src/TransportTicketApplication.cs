@@ -13,8 +13,8 @@ using RestSharp.Deserializers;
 using TransportTicketApp.Code;
 using TransportTicketApp.Pages;
 using TransportTicketApp.Services;
-using TransportTicketApp.Util;
 using Application = Android.App.Application;
+using Location = Android.Locations.Location;
 
 namespace TransportTicketApp
 {

@@ -17,6 +17,17 @@ namespace AldeVia.AndroidLibrary.Adapters
     }
 
     /// <summary>
+    /// Non-generic base, so a list can select or deselect all rows without knowing the item type.
+    /// Adapters without selection ignore both calls.
+    /// </summary>
+    public abstract class BaseRecyclerViewAdapter : RecyclerView.Adapter
+    {
+        public virtual void SelectAll() { }
+
+        public virtual void DeselectAll() { }
+    }
+
+    /// <summary>
     /// Generic adapter that can append a placeholder row at the end of Items to show a loading
     /// footer while the next page loads.
     /// </summary>

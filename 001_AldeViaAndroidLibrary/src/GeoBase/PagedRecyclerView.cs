@@ -163,6 +163,8 @@ namespace AldeVia.AndroidLibrary.GeoBase
             _cbSelectAll = mainView.FindViewById<MultipleStateCheckBox>(Resource.Id.cbSelectAll);
 
             _scrollListener = new ScrollListener(_lstItems, this);
+            // Scroll is the default mode, so its listener is on from the start.
+            _lstItems.AddOnScrollListener(_scrollListener);
 
             _txtSearch = mainView.FindViewById<SearchEditText>(Resource.Id.txtSearch);
 

@@ -29,6 +29,11 @@ namespace AldeVia.AndroidLibrary.GeoBase
             _type = type;
         }
 
+        public TextViewPropertyBehavior(TextView view, TextViewDataType type, bool isDisabledByDefault) : this(view, type)
+        {
+            IsDisabledByDefault = isDisabledByDefault;
+        }
+
         /// <summary>
         /// Accepts an hour of 0-23 and two-digit minutes with an optional colon, e.g. "7:05",
         /// "0705" or "23:59", but it is unanchored, so it only needs to match somewhere in the
@@ -42,7 +47,12 @@ namespace AldeVia.AndroidLibrary.GeoBase
             TimeWithoutSeconds,
             Long,
             LongNullable,
-            Double
+            Double,
+            // Other names of the members above, chosen by the type of the bound property.
+            Text = String, Code = String,
+            TimeOfDay = DateTimeWithoutSeconds, Time = DateTimeWithoutSeconds, TimeStamp = DateTimeWithoutSeconds, DateTime = DateTimeWithoutSeconds,
+            TimeSpan = TimeWithoutSeconds,
+            Integer = LongNullable, Decimal = LongNullable, Font = LongNullable, LongDash = LongNullable
         }
 
         /// <summary>

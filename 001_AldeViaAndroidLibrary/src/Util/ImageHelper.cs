@@ -14,6 +14,7 @@ using AndroidX.Fragment.App;
 using BrireZo.Mobile.Domain;
 using Java.IO;
 using File = Java.IO.File;
+using Fragment = AndroidX.Fragment.App.Fragment;
 using Result = Android.App.Result;
 using Uri = Android.Net.Uri;
 

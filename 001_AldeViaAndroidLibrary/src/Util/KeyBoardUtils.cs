@@ -2,6 +2,7 @@ using System;
 using Android.App;
 using Android.Views.InputMethods;
 using AndroidX.Fragment.App;
+using Fragment = AndroidX.Fragment.App.Fragment;
 
 namespace AldeVia.AndroidLibrary.Util
 {

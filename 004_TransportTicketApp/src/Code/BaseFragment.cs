@@ -5,6 +5,7 @@ using AndroidX.Fragment.App;
 using AldeVia.AndroidLibrary.GeoBase;
 using BrireZo.Mobile.Domain;
 using System;
+using Fragment = AndroidX.Fragment.App.Fragment;
 
 namespace TransportTicketApp.Code
 {

@@ -6,8 +6,6 @@ using Android.OS;
 using AldeVia.AndroidLibrary.Code;
 using AldeVia.AndroidLibrary.GeoBase;
 using BrireZo.Mobile.Domain;
-using TransportTicketApp.Domain.Code;
-using TransportTicketApp.Methods;
 
 namespace TransportTicketApp.Pages
 {
@@ -41,7 +39,7 @@ namespace TransportTicketApp.Pages
 
             EditPropertyInfo = new EditPropertyInfo<EditTimeViewModel>(new PropertiesContainer(RegistrationActivity.ContentContainer))
                 { 
-                    { m => m.Time,   new TextViewPropertyBehavior(_txtTime,   TextViewPropertyBehavior.TextViewDataType.DateTime)},
+                    { m => m.Time,   new TextViewPropertyBehavior(_txtTime,   TextViewPropertyBehavior.TextViewDataType.TimeSpan)},
                     { m => m.Remark, new TextViewPropertyBehavior(_txtRemark, TextViewPropertyBehavior.TextViewDataType.String)}
                 };
 

@@ -1,6 +1,5 @@
 using AldeVia.AndroidLibrary;
 using AldeVia.AndroidLibrary.GeoBase;
-using AldeVia.AndroidLibrary.GUI;
 using BrireZo.Mobile.Domain;
 using System;
 using Android.OS;

@@ -8,7 +8,6 @@ using Android.Widget;
 using AndroidX.Fragment.App;
 using AndroidX.Lifecycle;
 using AldeVia.AndroidLibrary;
-using AldeVia.AndroidLibrary.Calculation;
 using AldeVia.AndroidLibrary.GeoBase;
 using BrireZo.Mobile.Domain;
 using Java.Net;

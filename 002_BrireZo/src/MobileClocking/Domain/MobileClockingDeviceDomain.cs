@@ -5,7 +5,6 @@ using System.Net;
 using RestSharp;
 using AldeVia;
 using AldeVia.Mobile.Domain;
-using BrireZo.Mobile.Domain.Helper;
 using System.Web;
 using BrireZo.Mobile.Domain;
 using System.Globalization;

@@ -32,7 +32,7 @@ namespace AccessControl.Mobile.Domain
 
                 // V3 logins bypass the retry bookkeeping entirely and return once the V3 call has
                 // been started.
-                if (BrireZo.Mobile.Domain.AccessContext.Version.Value == BrireZo.Mobile.Domain.AccessContext.ApplicationVersion.V3)
+                if (BrireZo.Mobile.Domain.AccessContext.Version.Value == BrireZo.Mobile.Domain.AccessContext.VersionEnum.V3)
                 {
                     Mobile.Domain.V3.AccessControlLocationDomain.GetLocations(resultCallback);
                     return;
@@ -106,7 +106,7 @@ namespace AccessControl.Mobile.Domain
                     throw new Exception("Access context data not valid, login and try again");
                 }
 
-                if (BrireZo.Mobile.Domain.AccessContext.Version.Value == BrireZo.Mobile.Domain.AccessContext.ApplicationVersion.V3)
+                if (BrireZo.Mobile.Domain.AccessContext.Version.Value == BrireZo.Mobile.Domain.AccessContext.VersionEnum.V3)
                 {
                     // The V3 API requires a location: locationId.Value throws here when it is
                     // null, and the outer catch reports that to the error handler. readerId is not

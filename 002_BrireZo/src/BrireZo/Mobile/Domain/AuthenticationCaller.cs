@@ -1,4 +1,3 @@
-using BrireZo.Mobile.Domain.Security;
 using System;
 
 namespace BrireZo.Mobile.Domain

@@ -54,6 +54,7 @@ namespace BrireZo.Mobile.Domain
 		Ciaw_Limosa = 11,
 		Asset_Inspection = 20,
 		TransportTicket_Registration = 30,
+		License = TransportTicket_Registration,
 	}
     public enum FileSyncerExceptionType : int
 	{
@@ -388,24 +389,29 @@ namespace BrireZo.Mobile.Domain
     public enum TransportTicketRegistrationQuantityType : short
 	{
 		Cubic = 0,
-		Pcs = 1,
+		Unit = 1,
 		Kgs = 2,
+		Number = 3,
 	}
     public enum TransportTicketRegistrationType : int
 	{
 		StartDay = 0,
 		StartPrestation = 1,
 		StopPrestation = 2,
-		EndDay = 3,
+		LastRegistration = 3,
 		Defect = 4,
-		Load = 5,
+		LoadRegistration = 5,
 		Unload = 6,
 	}
     public enum TransportTicketUserType : int
 	{
-		Transporter = 0,
+		Driver = 0,
 		Machinist = 1,
 		Other = 2,
+		TransportTicketCompetitionCompany = 3,
+		Standard = 4,
+		Office = 5,
+		Traineeship = 6,
 	}
     public enum VehicleColorDrawType : int
 	{

@@ -1,4 +1,3 @@
-using BrireZo.Mobile.Domain.Security;
 using System;
 using System.Collections.Generic;
 using System.Linq;

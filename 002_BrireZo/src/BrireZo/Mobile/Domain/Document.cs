@@ -25,4 +25,11 @@ namespace BrireZo.Mobile.Domain
         public string Path { get; set; }
         public string TempFile { get; set; }
     }
+
+    /// <summary>
+    /// The thumbnail document of a resource's profile picture.
+    /// </summary>
+    public class ThumbnailDocument : Document
+    {
+    }
 }

@@ -140,8 +140,8 @@ namespace BrireZo.Mobile.Domain
                     request.AddHeader("Accept", "application/json");
                     request.RequestFormat = DataFormat.Json;
                     // Clears the parameters before adding the body, so the JSON body is the only
-                    // parameter sent.
-                    request.Parameters.Clear();
+                    // parameter sent besides the query, which RestSharp keeps as parameters.
+                    request.Parameters.RemoveAll(p => p.Type != ParameterType.QueryString);
                     request.AddParameter("application/json", jsonData, ParameterType.RequestBody);
 
                     client.ExecuteAsync<T>(request, (response, requestResponse) =>
@@ -195,7 +195,7 @@ namespace BrireZo.Mobile.Domain
                     var request = new RestRequest(endpointWithParams);
                     request.AddHeader("Accept", "application/json");
                     request.RequestFormat = DataFormat.Json;
-                    request.Parameters.Clear();
+                    request.Parameters.RemoveAll(p => p.Type != ParameterType.QueryString);
 
 
                     client.ExecuteAsync<T>(request, (response, requestResponse) =>

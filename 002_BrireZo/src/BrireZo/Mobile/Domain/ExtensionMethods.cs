@@ -23,6 +23,22 @@ namespace BrireZo.Mobile.Domain
         }
 
         /// <summary>
+        /// The readable size label of a byte count, e.g. 1536 gives "1.5 KB".
+        /// </summary>
+        public static string ByteCountToStringFormat(this long byteCount)
+        {
+            string[] units = { "B", "KB", "MB", "GB", "TB" };
+            double size = byteCount;
+            int unit = 0;
+            while (size >= 1024 && unit < units.Length - 1)
+            {
+                size /= 1024;
+                unit++;
+            }
+            return size.ToString("0.#") + " " + units[unit];
+        }
+
+        /// <summary>
         /// Both days are judged by calendar fields in each value's own offset, against the device's
         /// current time.
         /// </summary>

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json;
 
 namespace BrireZo.Mobile.Domain
 {
@@ -49,8 +50,10 @@ namespace BrireZo.Mobile.Domain
             SourceMemberNames = properties;
         }
 
+        [JsonProperty]
         public string Message { get; private set; }
 
+        [JsonProperty]
         public IEnumerable<string> SourceMemberNames { get; private set; }
     }
 }

@@ -85,7 +85,10 @@ namespace BrireZo.Mobile.Domain
         {
             Defect,
             StandStill,
-            WaitingTime
+            WaitingTime,
+            Transport,
+            Passenger,
+            Operational
         }
 
         public DefectType Type { get; set; }

@@ -10,7 +10,7 @@ namespace BrireZo.Mobile.Domain
         public Guid Id { get; set; }
         public string Name { get; set; }
         public string VerificationCode { get; set; }
-        public Company Company { get; set; }
+        public TransportTicketCompany Company { get; set; }
         public TimeSpan DefaultPause { get; set; }
         public TimeSpan DefaultReturn { get; set; }
         public bool EnablePause { get; set; }
@@ -26,11 +26,16 @@ namespace BrireZo.Mobile.Domain
         }
     }
 
-    public class Company
+    public class TransportTicketCompany
     {
         public Guid Id { get; set; }
 
         public string Name { get; set; }
+
+        public override string ToString()
+        {
+            return Name;
+        }
     }
 
     public class UidLoginVm

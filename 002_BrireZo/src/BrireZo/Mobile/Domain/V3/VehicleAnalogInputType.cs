@@ -11,6 +11,7 @@ namespace BrireZo.Mobile.Domain.V3
         DeltaOhm12V = 3,
         DeltaOhm24V = 4,
         TRH301 = 5,
-        OmnicommVepamonLlsAf20310 = 6
+        OmnicommVepamonLlsAf20310 = 6,
+        DeltaOhmPt100 = 7
     }
 }

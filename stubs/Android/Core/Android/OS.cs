@@ -1,0 +1,82 @@
+// Device stand-in: Android.OS (Bundle, Handler, Looper, Build, Environment, binder types), written from what the app calls.
+using System;
+using System.Collections.Generic;
+
+namespace Android.OS
+{
+    public partial interface IParcelable
+    {
+    }
+
+    public partial interface IBinder
+    {
+    }
+
+    public partial class Binder : Java.Lang.Object, IBinder
+    {
+    }
+
+    public partial class Bundle : Java.Lang.Object, IParcelable
+    {
+        internal readonly Dictionary<string, object> Values = new Dictionary<string, object>();
+    }
+
+    /// <summary>The device has one looper: the UI thread's.</summary>
+    public partial class Looper : Java.Lang.Object
+    {
+        public static Looper MainLooper { get; } = new Looper();
+
+        public static Looper MyLooper() => Device.Device.IsUiThread ? MainLooper : null;
+    }
+
+    public partial class Handler : Java.Lang.Object
+    {
+        public Handler() : this(Looper.MyLooper() ?? throw new Java.Lang.RuntimeException("Can't create handler inside thread that has not called Looper.prepare()"))
+        {
+        }
+
+        public Handler(Looper looper)
+        {
+        }
+
+        public bool Post(Action action)
+        {
+            Device.Device.Post(action);
+            return true;
+        }
+
+        public bool PostDelayed(Action action, long delayMillis)
+        {
+            Device.Device.PostDelayed(action, delayMillis);
+            return true;
+        }
+    }
+
+    public enum BuildVersionCodes
+    {
+        JellyBeanMr2 = 18,
+        Kitkat = 19,
+        Lollipop = 21,
+        M = 23,
+        N = 24,
+        O = 26,
+        P = 28,
+        Q = 29,
+    }
+
+    public partial class Build
+    {
+        public partial class VERSION
+        {
+            public static BuildVersionCodes SdkInt => BuildVersionCodes.Q;
+        }
+    }
+
+    public partial class Environment
+    {
+        public const string DirectoryPictures = "Pictures";
+
+        /// <summary>The device's shared storage: the folder "sdcard" next to the app's data folder.</summary>
+        public static Java.IO.File ExternalStorageDirectory => new Java.IO.File(Device.Device.ExternalStorageDir);
+    }
+}
