@@ -8,11 +8,12 @@ using Android.Views.InputMethods;
 using Android.Widget;
 using AndroidX.AppCompat.Widget;
 using AndroidX.RecyclerView.Widget;
+
 namespace Android.Views
 {
     using Device = Android.Device.Device;
 
-    internal sealed class ViewsScreen : Android.Device.IDeviceModule
+    internal sealed partial class ViewsScreen : Android.Device.IDeviceModule
     {
         public void Register()
         {
@@ -86,7 +87,7 @@ namespace Android.Views
             var top = Device.TopActivity;
             lock (Dialog.Shown)
             {
-                Dialog.Shown.RemoveAll(d => d.Owner != null && d.Owner.IsFinishing);
+                Dialog.Shown.RemoveAll(d => d.App != Device.Application || d.Owner != null && d.Owner.IsFinishing);
                 return Dialog.Shown.Where(d => d.Owner == null || d.Owner == top).ToList();
             }
         }
@@ -105,16 +106,17 @@ namespace Android.Views
 
         static View Content(Activity activity) => activity?.FindViewById(Android.Resource.Id.Content);
 
-        /// <summary>The views the user sees, top window first: the dialogs' own views, then the activity's.</summary>
-        static IEnumerable<View> Roots() =>
-            Dialogs().AsEnumerable().Reverse().Select(d => d.CustomView).Append(Content(Device.TopActivity)).Where(v => v != null);
-
+        /// <summary>A visible view of the window in front, which alone takes touches: the top dialog (its own views), else the activity.</summary>
         static View Find(string idName)
         {
             idName = idName.Trim();
             int id = Device.IdOf(idName);
             if (id == 0) throw new ArgumentException($"the app has no id {idName}");
-            return Roots().Select(r => FindVisible(r, id)).FirstOrDefault(v => v != null) ?? throw new InvalidOperationException($"#{idName} is not on the screen");
+            if (Menu() != null) throw new InvalidOperationException("a popup menu is open: pick an item (menu <id>) or press back");
+            var dialog = Dialogs().LastOrDefault();
+            var root = dialog != null ? dialog.CustomView : Content(Device.TopActivity);
+            return (root == null ? null : FindVisible(root, id))
+                ?? throw new InvalidOperationException($"#{idName} is not on the screen" + (dialog != null ? " (a dialog is in front)" : ""));
         }
 
         static View FindVisible(View view, int id)

@@ -12,22 +12,18 @@ namespace Android.App
     public enum Result
     {
         Canceled = 0,
-        FirstUser = 1,
         Ok = -1,
     }
 
     public enum StartCommandResult
     {
         Sticky = 1,
-        NotSticky = 2,
-        RedeliverIntent = 3,
     }
 
     [Flags]
     public enum StartCommandFlags
     {
         Redelivery = 1,
-        Retry = 2,
     }
 
     [Flags]
@@ -112,8 +108,6 @@ namespace Android.App
         /// <summary>A permission dialog (a screen of the system's) is in front of it.</summary>
         internal bool Covered;
         internal readonly List<(int code, Result result, Intent data)> PendingResults = new List<(int, Result, Intent)>();
-        Result _resultCode = Result.Canceled;
-        Intent _resultData;
         ViewGroup _content;
 
         public Intent Intent { get; set; }
@@ -122,9 +116,8 @@ namespace Android.App
 
         public Application Application => Device.Device.Application;
 
-        internal int ThemeResId { get; private set; }
-
-        public void SetTheme(int resid) => ThemeResId = resid;
+        /// <summary>Themes style drawing, which the device does not do.</summary>
+        public void SetTheme(int resid) { }
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
 
@@ -150,14 +143,8 @@ namespace Android.App
                 return;
             IsFinishing = true;
             if (ResultTo != null && RequestCode >= 0)
-                ResultTo.PendingResults.Add((RequestCode, _resultCode, _resultData));
+                ResultTo.PendingResults.Add((RequestCode, Result.Canceled, null));
             Device.Device.ActivitiesChanged();
-        }
-
-        public void SetResult(Result resultCode, Intent data = null)
-        {
-            _resultCode = resultCode;
-            _resultData = data;
         }
 
         public void Recreate() => Device.Device.Recreate(this);

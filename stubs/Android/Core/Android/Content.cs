@@ -47,7 +47,7 @@ namespace Android.Content
 
         public void UnregisterReceiver(BroadcastReceiver receiver) => Device.Device.UnregisterReceiver(receiver);
 
-        public void SendBroadcast(Intent intent) => Device.Device.Broadcast(intent);
+        public Android.Graphics.Drawables.Drawable GetDrawable(int id) => Resources.GetDrawable(id);
 
         public Permission CheckSelfPermission(string permission) => Device.Device.Permissions.Check(permission);
 
@@ -68,8 +68,6 @@ namespace Android.Content
         {
             BaseContext = @base;
         }
-
-        public ContextWrapper(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) { }
 
         public Context BaseContext { get; private set; }
 
@@ -105,7 +103,7 @@ namespace Android.Content
             Type = type;
         }
 
-        public string PackageName { get; }
+        internal string PackageName { get; }
 
         public string ClassName { get; }
 
@@ -152,13 +150,13 @@ namespace Android.Content
 
         public string DataString => Data?.ToString();
 
-        public string Type { get; private set; }
+        internal string Type { get; private set; }
 
-        public string Package { get; private set; }
+        internal string Package { get; private set; }
 
         public ComponentName Component { get; private set; }
 
-        public ActivityFlags Flags { get; private set; }
+        internal ActivityFlags Flags { get; private set; }
 
         public Intent SetData(Android.Net.Uri data)
         {
@@ -241,7 +239,7 @@ namespace Android.Content
 
         public void AddAction(string action) => _actions.Add(action);
 
-        public bool HasAction(string action) => _actions.Contains(action);
+        internal bool HasAction(string action) => _actions.Contains(action);
     }
 
     public partial class ActivityNotFoundException : Java.Lang.RuntimeException

@@ -23,11 +23,7 @@ namespace Android.Content.PM
 
     public partial class PackageInfo : Java.Lang.Object
     {
-        public string PackageName { get; internal set; }
-
         public string VersionName { get; internal set; }
-
-        public int VersionCode { get; internal set; }
     }
 
     public partial class ResolveInfo : Java.Lang.Object
@@ -42,7 +38,7 @@ namespace Android.Content.PM
         {
             if (packageName != Device.Device.PackageName)
                 throw new NameNotFoundException(packageName);
-            return new PackageInfo { PackageName = packageName, VersionName = Device.Device.VersionName, VersionCode = Device.Device.VersionCode };
+            return new PackageInfo { VersionName = Device.Device.VersionName };
         }
 
         public ResolveInfo ResolveActivity(Intent intent, PackageInfoFlags flags)

@@ -1,6 +1,5 @@
 // Device stand-in: Android.OS (Bundle, Handler, Looper, Build, Environment, binder types), written from what the app calls.
 using System;
-using System.Collections.Generic;
 
 namespace Android.OS
 {
@@ -18,7 +17,6 @@ namespace Android.OS
 
     public partial class Bundle : Java.Lang.Object, IParcelable
     {
-        internal readonly Dictionary<string, object> Values = new Dictionary<string, object>();
     }
 
     /// <summary>The device has one looper: the UI thread's.</summary>

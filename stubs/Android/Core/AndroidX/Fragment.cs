@@ -76,7 +76,7 @@ namespace AndroidX.Fragment.App
 
         public string Tag { get; internal set; }
 
-        public bool IsAdded { get; internal set; }
+        internal bool IsAdded;
 
         public bool IsVisible => IsAdded && State >= 2 && View != null && View.Visibility == ViewStates.Visible;
 

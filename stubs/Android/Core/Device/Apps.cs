@@ -13,12 +13,12 @@ namespace Android.Device
     {
         public Intent Intent { get; internal set; }
 
-        public Activity From { get; internal set; }
+        internal Activity From { get; set; }
 
         /// <summary>-1 unless started for a result.</summary>
-        public int RequestCode { get; internal set; } = -1;
+        internal int RequestCode { get; set; } = -1;
 
-        public bool Answered { get; internal set; }
+        internal bool Answered { get; set; }
 
         public bool WaitsForResult => RequestCode >= 0 && !Answered;
     }

@@ -46,8 +46,6 @@ namespace Android.Device
 
         internal static string VersionName { get; private set; }
 
-        internal static int VersionCode { get; private set; }
-
         /// <summary>
         /// Starts the app as the launcher does: reads its manifest, creates its [Application] through the
         /// (IntPtr, JniHandleOwnership) constructor, calls OnCreate, then launches the [Activity(MainLauncher = true)],
@@ -62,8 +60,8 @@ namespace Android.Device
             var manifest = XElement.Load(ManifestPath);
             PackageName = (string)manifest.Attribute("package");
             VersionName = (string)manifest.Attribute(AndroidNs + "versionName");
-            VersionCode = (int?)manifest.Attribute(AndroidNs + "versionCode") ?? 0;
-            Directory.CreateDirectory(DataDir);
+            // The app's SpecialFolder.LocalApplicationData, which Android keeps in the app's private folder.
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateDirectory(Path.Combine(DataDir, "files", ".local", "share")).FullName);
             Java.Util.Locale.Reset();
             SharedPreferences.Reset();
             AndroidX.Lifecycle.ProcessLifecycleOwner.Reset();

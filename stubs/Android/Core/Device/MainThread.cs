@@ -10,8 +10,8 @@ namespace Android.Device
 {
     public static partial class Device
     {
-        /// <summary>Delayed messages due later than this do not keep the device busy.</summary>
-        const long IdleHorizonMs = 300;
+        /// <summary>Delayed messages due later than this (ms) do not keep the device busy.</summary>
+        const long IdleHorizonMs = 1000;
         /// <summary>The device counts as idle only after this long with nothing run, posted or answered.</summary>
         const long QuietMs = 80;
         const long IdleTimeoutMs = 10000;

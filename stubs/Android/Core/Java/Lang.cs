@@ -1,15 +1,10 @@
 // Device stand-in: Java.Lang (Object, Class, Throwable and exceptions), written from what the app calls.
 using System;
-using Android.Runtime;
 
 namespace Java.Lang
 {
     public partial class Object : IDisposable
     {
-        public Object() { }
-
-        public Object(IntPtr handle, JniHandleOwnership transfer) { }
-
         public Class Class => new Class(GetType());
 
         public void Dispose() { }

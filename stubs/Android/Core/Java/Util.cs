@@ -8,7 +8,6 @@ namespace Java.Util
         public Locale(string language, string country = "")
         {
             Language = language ?? "";
-            Country = country ?? "";
         }
 
         /// <summary>The process locale; starts as the device language (Android.Device.Device.Locale).</summary>
@@ -20,16 +19,12 @@ namespace Java.Util
 
         public string Language { get; }
 
-        public string Country { get; }
-
         internal static Locale Parse(string code)
         {
             var parts = (code ?? "en").Replace('-', '_').Split('_');
-            return new Locale(parts[0], parts.Length > 1 ? parts[1] : "");
+            return new Locale(parts[0]);
         }
 
         internal static void Reset() => _default = null;
-
-        public override string ToString() => Country.Length > 0 ? Language + "_" + Country : Language;
     }
 }

@@ -42,6 +42,8 @@ namespace Android.App
         /// <summary>Buttons by "which" (positive -1, negative -2, neutral -3).</summary>
         internal readonly SortedDictionary<int, (string text, EventHandler<DialogClickEventArgs> handler)> Buttons = new SortedDictionary<int, (string, EventHandler<DialogClickEventArgs>)>();
         bool _cancelable = true;
+        /// <summary>The run of the app that showed it.</summary>
+        internal object App;
 
         public Dialog(Context context) { Context = context; }
 
@@ -60,6 +62,7 @@ namespace Android.App
         {
             if (IsShowing) return;
             IsShowing = true;
+            App = Android.Device.Device.Application;
             lock (Shown) Shown.Add(this);
         }
 

@@ -56,7 +56,6 @@ namespace Android.Views
         {
             foreach (var e in parentElement.Elements())
             {
-                if (e.Name.LocalName == "requestFocus") { parent?.RequestFocus(); continue; }
                 if (parent == null) throw new InvalidOperationException($"<{parentElement.Name.LocalName}> is not a ViewGroup and cannot hold <{e.Name.LocalName}>");
                 if (e.Name.LocalName == "include") { Include(e, parent); continue; }
                 var attrs = new XmlAttributeSet(e);
@@ -135,7 +134,7 @@ namespace Android.Views
 namespace Android.Util
 {
     /// <summary>The attributes of one element of a layout file; names without their namespace prefix.</summary>
-    internal sealed class XmlAttributeSet : IAttributeSet
+    internal sealed partial class XmlAttributeSet : IAttributeSet
     {
         readonly Dictionary<string, string> _values = new Dictionary<string, string>(), _app = new Dictionary<string, string>();
 
@@ -149,8 +148,8 @@ namespace Android.Util
         /// <summary>The raw value of an android: (or unprefixed, e.g. style) attribute.</summary>
         public string Value(string name) => _values.TryGetValue(name, out var v) ? v : null;
 
-        /// <summary>The raw value of an app: attribute, else of the android: one.</summary>
-        public string AppValue(string name) => _app.TryGetValue(name, out var v) ? v : Value(name);
+        /// <summary>The raw value of an app: (custom) attribute.</summary>
+        public string AppValue(string name) => _app.TryGetValue(name, out var v) ? v : null;
 
         /// <summary>A text attribute, with @string/ references resolved.</summary>
         public string Text(string name)

@@ -23,9 +23,9 @@ namespace Android.Views
     }
 
     /// <summary>A menu's items as its menu file lists them.</summary>
-    internal sealed class MenuItems : IMenu
+    internal sealed partial class MenuItems : IMenu
     {
-        internal sealed class Item : IMenuItem
+        internal sealed partial class Item : IMenuItem
         {
             public int ItemId { get; set; }
             public string Title { get; set; }

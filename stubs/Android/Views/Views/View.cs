@@ -12,9 +12,9 @@ namespace Android.Views
     public enum ViewStates { Visible = 0, Invisible = 4, Gone = 8 }
 
     [Flags]
-    public enum GravityFlags { NoGravity = 0, Left = 3, Right = 5, Top = 48, Bottom = 80, CenterVertical = 16, CenterHorizontal = 1, Center = 17, Start = 8388611, End = 8388613 }
+    public enum GravityFlags { Center = 17, End = 8388613 }
 
-    public enum TextAlignment { Inherit = 0, Gravity = 1, TextStart = 2, TextEnd = 3, Center = 4, ViewStart = 5, ViewEnd = 6 }
+    public enum TextAlignment { TextEnd = 3 }
 
     public enum MeasureSpecMode { Unspecified = 0, Exactly = 1073741824, AtMost = -2147483648 }
 
@@ -24,8 +24,6 @@ namespace Android.Views
     {
         internal ViewStates _visibility;
         internal bool _enabled = true;
-        internal string _contentDescription;
-        readonly IAttributeSet _attrs;
 
         public View(Context context) : this(context, null) { }
         public View(Context context, IAttributeSet attrs) : this(context, attrs, 0) { }
@@ -33,21 +31,19 @@ namespace Android.Views
         public View(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes)
         {
             Context = context;
-            _attrs = attrs;
             if (attrs is XmlAttributeSet x)
             {
                 Id = x.IdValue("id");
                 _visibility = ParseVisibility(x.Value("visibility"));
                 _enabled = x.Value("enabled") != "false";
                 _clickable = x.Value("clickable") == "true";
-                _contentDescription = x.Text("contentDescription");
             }
         }
 
         internal static ViewStates ParseVisibility(string v) => v switch { "gone" => ViewStates.Gone, "invisible" => ViewStates.Invisible, _ => ViewStates.Visible };
 
         public Context Context { get; }
-        public virtual int Id { get; set; } = -1;
+        public int Id { get; set; } = -1;
         public virtual ViewStates Visibility { get => _visibility; set => _visibility = value; }
         public virtual bool Enabled { get => _enabled; set => _enabled = value; }
         public IViewParent Parent { get; internal set; }

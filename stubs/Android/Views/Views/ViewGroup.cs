@@ -29,7 +29,7 @@ namespace Android.Views
             child.LayoutParameters ??= new LayoutParams(LayoutParams.WrapContent, LayoutParams.WrapContent);
             Children.Insert(index < 0 ? Children.Count : index, child);
             child.Parent = this;
-            ChildViewAdded?.Invoke(this, new ChildViewAddedEventArgs(this, child));
+            ChildViewAdded?.Invoke(this, new ChildViewAddedEventArgs(child));
         }
 
         public virtual void RemoveView(View view)
@@ -66,21 +66,20 @@ namespace Android.Views
                 Height = Size(x?.Value("layout_height"));
             }
             static int Size(string v) => v switch { null => WrapContent, "match_parent" or "fill_parent" => MatchParent, "wrap_content" => WrapContent, _ => (int)Content.Res.Resources.ParseDimension(v) };
-            public int Width { get; set; }
-            public int Height { get; set; }
+            public int Width { get; }
+            public int Height { get; }
         }
 
         public partial class MarginLayoutParams : LayoutParams
         {
             public MarginLayoutParams(int width, int height) : base(width, height) { }
-            public int BottomMargin { get; set; }
+            public int BottomMargin { get; }
         }
     }
 
     public partial class ChildViewAddedEventArgs : EventArgs
     {
-        public ChildViewAddedEventArgs(View parent, View child) { Parent = parent; Child = child; }
-        public View Parent { get; }
+        public ChildViewAddedEventArgs(View child) { Child = child; }
         public View Child { get; }
     }
 }

@@ -16,7 +16,6 @@ namespace Android.Widget
     {
         string _text = "";
 
-        public TextView(Context context) : this(context, null) { }
         public TextView(Context context, IAttributeSet attrs) : this(context, attrs, 0) { }
         public TextView(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs, defStyleAttr, 0) { }
         public TextView(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs, defStyleAttr, defStyleRes)
@@ -27,19 +26,20 @@ namespace Android.Widget
                 _text = x.Text("text") ?? "";
                 Hint = x.Text("hint");
                 if (x.Value("textSize") != null) TextSize = Resources.ParseDimension(x.Value("textSize"));
-                if (x.Value("inputType") != null) InputType = x.Value("inputType").Split('|').Select(n => InputTypeNames.TryGetValue(n.Trim(), out var t) ? t : throw new ArgumentException($"unknown inputType {n}")).Aggregate(InputTypes.Null, (a, b) => a | b);
+                if (x.Value("inputType") != null) InputType = ParseInputType(x.Value("inputType"));
             }
         }
 
-        static readonly Dictionary<string, InputTypes> InputTypeNames = new Dictionary<string, InputTypes>
+        static InputTypes ParseInputType(string value) => value.Split('|').Select(n => n.Trim() switch
         {
-            ["none"] = InputTypes.Null, ["text"] = InputTypes.ClassText, ["textCapCharacters"] = InputTypes.ClassText | InputTypes.TextFlagCapCharacters,
-            ["textCapWords"] = InputTypes.ClassText | InputTypes.TextFlagCapWords, ["textCapSentences"] = InputTypes.ClassText | InputTypes.TextFlagCapSentences,
-            ["textMultiLine"] = InputTypes.ClassText | InputTypes.TextFlagMultiLine, ["textNoSuggestions"] = InputTypes.ClassText | InputTypes.TextFlagNoSuggestions,
-            ["textPassword"] = InputTypes.ClassText | InputTypes.TextVariationPassword, ["textEmailAddress"] = InputTypes.ClassText | InputTypes.TextVariationEmailAddress,
-            ["number"] = InputTypes.ClassNumber, ["numberSigned"] = InputTypes.ClassNumber | InputTypes.NumberFlagSigned, ["numberDecimal"] = InputTypes.ClassNumber | InputTypes.NumberFlagDecimal,
-            ["phone"] = InputTypes.ClassPhone, ["datetime"] = InputTypes.ClassDatetime, ["date"] = InputTypes.ClassDatetime | InputTypes.DatetimeVariationDate, ["time"] = InputTypes.ClassDatetime | InputTypes.DatetimeVariationTime,
-        };
+            "none" => InputTypes.Null,
+            "number" => InputTypes.ClassNumber,
+            "numberSigned" => InputTypes.ClassNumber | InputTypes.NumberFlagSigned,
+            "numberDecimal" => InputTypes.ClassNumber | InputTypes.NumberFlagDecimal,
+            "phone" => InputTypes.ClassPhone,
+            "datetime" or "date" or "time" => InputTypes.ClassDatetime,
+            _ => InputTypes.ClassText,
+        }).Aggregate(InputTypes.Null, (a, b) => a | b);
 
         /// <summary>Setting the text raises TextChanged, as Android's setText tells its text watchers.</summary>
         public string Text
@@ -48,7 +48,7 @@ namespace Android.Widget
             set
             {
                 _text = value ?? "";
-                TextChanged?.Invoke(this, new TextChangedEventArgs(_text));
+                TextChanged?.Invoke(this, new TextChangedEventArgs());
             }
         }
 
@@ -77,14 +77,12 @@ namespace Android.Widget
 
     public partial class EditText : TextView
     {
-        public EditText(Context context) : base(context) { }
         public EditText(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public EditText(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
     }
 
     public partial class Button : TextView
     {
-        public Button(Context context) : base(context) { }
         public Button(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public Button(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
     }
@@ -102,7 +100,7 @@ namespace Android.Widget
         }
 
         /// <summary>A change tells the listener and CheckedChange, whether the user or the code made it, as on Android.</summary>
-        public virtual bool Checked
+        public bool Checked
         {
             get => _checked;
             set
@@ -134,13 +132,11 @@ namespace Android.Widget
 
     public partial class CheckBox : CompoundButton
     {
-        public CheckBox(Context context) : base(context) { }
         public CheckBox(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public partial class RadioButton : CompoundButton
     {
-        public RadioButton(Context context) : base(context) { }
         public RadioButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
         private protected override void Toggle() { if (!Checked) Checked = true; }
     }

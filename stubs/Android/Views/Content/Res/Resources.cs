@@ -8,6 +8,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using Android.Util;
+
 namespace Android.Content.Res
 {
     using Device = Android.Device.Device;
@@ -46,13 +47,12 @@ namespace Android.Content.Res
         public Android.Graphics.Color GetColor(int id) => new Android.Graphics.Color(ColorValue(id));
         internal int ColorValue(int id) => Resolve(Value("color", id).Value, ParseColor, ColorValue);
         public float GetDimension(int id) => Resolve(Value("dimen", id).Value, ParseDimension, GetDimension);
-        public int GetInteger(int id) => Resolve(Value("integer", id).Value, int.Parse, GetInteger);
-        public bool GetBoolean(int id) => Resolve(Value("bool", id).Value, bool.Parse, GetBoolean);
 
         /// <summary>A drawable resource: its image file (drawable*/name.png...) decoded, or a colour resource as a colour drawable.</summary>
         public Android.Graphics.Drawables.Drawable GetDrawable(int id)
         {
             var (type, name) = Device.ResourceName(id);
+            if (name == null) throw new KeyNotFoundException($"Resources$NotFoundException: Resource ID #0x{id:x}");
             if (type == "color") return new Android.Graphics.Drawables.ColorDrawable(GetColor(id));
             var file = Directory.GetDirectories(Device.ResourcesDir, type + "*").OrderBy(d => d.Length)
                 .SelectMany(d => Directory.GetFiles(d, name + ".*")).FirstOrDefault()
@@ -63,7 +63,7 @@ namespace Android.Content.Res
         public int GetIdentifier(string name, string defType, string defPackage)
         {
             if (defPackage == "android") return defType == "id" ? Android.Resource.Id.Of(name) : 0;
-            try { return Device.ResourceId(defType, name); } catch (Exception) { return 0; }
+            return Device.ResourceId(defType, name);
         }
 
         static T Resolve<T>(string v, Func<string, T> parse, Func<int, T> get) =>

@@ -50,13 +50,13 @@ namespace Android.Content.Res
         public bool GetBoolean(int index, bool defValue)
         {
             var v = Raw(index);
-            return v == null ? defValue : v.StartsWith("@") ? Res.GetBoolean(XmlAttributeSet.Reference(v)) : bool.Parse(v);
+            return v == null ? defValue : bool.Parse(v);
         }
 
         public int GetInteger(int index, int defValue)
         {
             var v = Raw(index);
-            return v == null ? defValue : v.StartsWith("@") ? Res.GetInteger(XmlAttributeSet.Reference(v)) : int.Parse(v);
+            return v == null ? defValue : int.Parse(v);
         }
 
         public Drawable GetDrawable(int index)
