@@ -7,7 +7,7 @@ using Newtonsoft.Json.Serialization;
 
 namespace NServiceKit.Text
 {
-    public enum JsonDateHandler { TimestampOffset, DCJSCompatible, ISO8601 }
+    public enum JsonDateHandler { ISO8601 = 2 }
 
     public static partial class JsConfig
     {

@@ -1,5 +1,4 @@
 // Device stand-in: Android.Graphics.Drawables and AndroidX rounded bitmaps, written from what the app calls.
-using System.Collections.Generic;
 using Android.Content.Res;
 using Android.Graphics;
 
@@ -22,7 +21,7 @@ namespace Android.Graphics.Drawables
 
         public void SetColorFilter(Color color, PorterDuff.Mode mode) { }
 
-        public virtual ConstantState GetConstantState() => null;
+        public ConstantState GetConstantState() => null;
 
         public partial class ConstantState : Java.Lang.Object
         {
@@ -38,9 +37,9 @@ namespace Android.Graphics.Drawables
 
         public Bitmap Bitmap { get; }
 
-        public override int IntrinsicWidth => Bitmap.Width;
+        public override int IntrinsicWidth => Bitmap?.Width ?? -1;
 
-        public override int IntrinsicHeight => Bitmap.Height;
+        public override int IntrinsicHeight => Bitmap?.Height ?? -1;
 
         public void SetTileModeXY(Shader.TileMode xmode, Shader.TileMode ymode) { }
     }
@@ -77,34 +76,22 @@ namespace Android.Graphics.Drawables
 
     public partial class DrawableContainer : Drawable
     {
-        internal readonly List<Drawable> Children = new List<Drawable>();
-
-        public override ConstantState GetConstantState() => new DrawableContainerState(Children.ToArray());
-
         public partial class DrawableContainerState : ConstantState
         {
-            readonly Drawable[] _children;
+            internal Drawable[] Children = new Drawable[0];
 
-            internal DrawableContainerState(Drawable[] children)
-            {
-                _children = children;
-            }
-
-            public Drawable[] GetChildren() => _children;
+            public Drawable[] GetChildren() => Children;
         }
     }
 
+    /// <summary>Selector drawables are not built on the device (its resources give bitmaps and colours).</summary>
     public partial class StateListDrawable : DrawableContainer
     {
-        public void AddState(int[] stateSet, Drawable drawable) => Children.Add(drawable);
     }
 }
 
 namespace AndroidX.Core.Graphics.Drawable
 {
-    using Android.Content.Res;
-    using Android.Graphics;
-
     public partial class RoundedBitmapDrawable : Android.Graphics.Drawables.Drawable
     {
         internal RoundedBitmapDrawable(Bitmap bitmap)

@@ -6,7 +6,6 @@ using SixLabors.ImageSharp;
 using SixLabors.ImageSharp.Formats.Jpeg;
 using SixLabors.ImageSharp.PixelFormats;
 using SixLabors.ImageSharp.Processing;
-using SixLabors.ImageSharp.Processing.Processors.Transforms;
 
 namespace Android.Graphics
 {
@@ -17,7 +16,7 @@ namespace Android.Graphics
     {
         public enum Config { Argb8888 }
 
-        public enum CompressFormat { Jpeg, Png }
+        public enum CompressFormat { Jpeg }
 
         internal Bitmap(Image<Rgba32> image)
         {
@@ -32,35 +31,37 @@ namespace Android.Graphics
 
         public static Bitmap CreateBitmap(int width, int height, Config config) => new Bitmap(new Image<Rgba32>(width, height));
 
-        /// <summary>The source rectangle mapped through the matrix; the result is the bounds of the mapped rectangle, as Android draws it.</summary>
+        /// <summary>
+        /// The source rectangle mapped through the matrix; the result is the bounds of the mapped rectangle, as Android
+        /// draws it. Quarter turns with scaling (what photos get) are a rotation and a resize, other matrices an affine transform.
+        /// </summary>
         public static Bitmap CreateBitmap(Bitmap source, int x, int y, int width, int height, Matrix m, bool filter)
         {
-            var transform = m?.Value ?? Matrix3x2.Identity;
+            var t = m?.Value ?? Matrix3x2.Identity;
             var corners = new[] { Vector2.Zero, new Vector2(width, 0), new Vector2(0, height), new Vector2(width, height) };
             float left = float.MaxValue, top = float.MaxValue, right = float.MinValue, bottom = float.MinValue;
             foreach (var corner in corners)
             {
-                var p = Vector2.Transform(corner, transform);
+                var p = Vector2.Transform(corner, t);
                 left = Math.Min(left, p.X); top = Math.Min(top, p.Y);
                 right = Math.Max(right, p.X); bottom = Math.Max(bottom, p.Y);
             }
-            transform *= Matrix3x2.CreateTranslation(-left, -top);
             var size = new Size((int)Math.Round(right - left), (int)Math.Round(bottom - top));
             var sampler = filter ? KnownResamplers.Bicubic : KnownResamplers.NearestNeighbor;
+            var quarterTurns = t.GetDeterminant() > 0 && (t.M12 == 0 && t.M21 == 0 || t.M11 == 0 && t.M22 == 0);
             return new Bitmap(source.Image.Clone(c =>
             {
                 c.Crop(new Rectangle(x, y, width, height));
-                if (!transform.IsIdentity)
-                    c.Transform(new Rectangle(0, 0, width, height), transform, size, sampler);
+                if (quarterTurns)
+                    c.Rotate((float)(Math.Round(Math.Atan2(t.M12, t.M11) * 2 / Math.PI) * 90)).Resize(size.Width, size.Height, sampler);
+                else
+                    c.Transform(new Rectangle(0, 0, width, height), t * Matrix3x2.CreateTranslation(-left, -top), size, sampler);
             }));
         }
 
         public bool Compress(CompressFormat format, int quality, Stream stream)
         {
-            if (format == CompressFormat.Jpeg)
-                Image.SaveAsJpeg(stream, new JpegEncoder { Quality = Math.Clamp(quality, 1, 100) });
-            else
-                Image.SaveAsPng(stream);
+            Image.SaveAsJpeg(stream, new JpegEncoder { Quality = Math.Clamp(quality, 1, 100) });
             return true;
         }
     }

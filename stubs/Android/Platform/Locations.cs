@@ -5,21 +5,11 @@ namespace Android.Locations
 {
     public partial class Location : Java.Lang.Object
     {
-        public Location(string provider)
-        {
-            Provider = provider;
-        }
-
-        public string Provider { get; }
+        public Location(string provider) { }
 
         public double Latitude { get; set; }
 
         public double Longitude { get; set; }
-
-        public float Accuracy { get; set; }
-
-        /// <summary>UTC time of the fix in milliseconds since 1970.</summary>
-        public long Time { get; set; }
 
         public bool IsFromMockProvider => false;
 
@@ -49,10 +39,7 @@ namespace Android.Locations
         internal static bool AnyProviderEnabled => GpsEnabled || NetworkEnabled;
 
         /// <summary>A fix of the current position, as a new Location each time.</summary>
-        internal static Location Fix() => Position == null ? null : new Location("fused")
-        {
-            Latitude = Position.Latitude, Longitude = Position.Longitude, Accuracy = Position.Accuracy, Time = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
-        };
+        internal static Location Fix() => Position == null ? null : new Location("fused") { Latitude = Position.Latitude, Longitude = Position.Longitude };
 
         public bool IsProviderEnabled(string provider) =>
             provider == GpsProvider ? GpsEnabled : provider == NetworkProvider && NetworkEnabled;

@@ -19,7 +19,6 @@ namespace Android.Net
             var hash = rest.IndexOf('#');
             if (hash >= 0)
                 rest = rest.Substring(0, hash);
-            SchemeSpecificPart = rest;
             if (Scheme != null && !rest.StartsWith("/"))
                 return;
             var q = rest.IndexOf('?');
@@ -39,20 +38,16 @@ namespace Android.Net
 
         public string Scheme { get; }
 
-        public string SchemeSpecificPart { get; }
-
         public string Authority { get; }
 
         public string Path { get; }
 
-        public string Query { get; }
+        string Query { get; }
 
         public static Uri Parse(string uriString) => new Uri(uriString);
 
         public static Uri FromParts(string scheme, string ssp, string fragment) =>
             new Uri(scheme + ":" + System.Uri.EscapeDataString(ssp) + (fragment == null ? "" : "#" + System.Uri.EscapeDataString(fragment)));
-
-        public static Uri FromFile(Java.IO.File file) => new Uri("file://" + file.AbsolutePath);
 
         public static Uri WithAppendedPath(Uri baseUri, string pathSegment) =>
             new Uri(baseUri._text.TrimEnd('/') + "/" + System.Uri.EscapeDataString(pathSegment));

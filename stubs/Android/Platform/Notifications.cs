@@ -9,7 +9,7 @@ namespace Android.App
     public enum NotificationImportance { Default = 3 }
 
     [Flags]
-    public enum NotificationFlags { OngoingEvent = 2, AutoCancel = 16 }
+    public enum NotificationFlags { OngoingEvent = 2 }
 
     [Flags]
     public enum NotificationDefaults { Sound = 1, Vibrate = 2, Lights = 4 }
@@ -25,8 +25,7 @@ namespace Android.App
 
         /// <summary>One screen line: title, text, then its progress bar when it has one.</summary>
         internal string Line() => $"notification \"{Title}\" \"{Text}\"" +
-            (Indeterminate ? " [progress]" : ProgressMax > 0 ? $" [progress {Progress}/{ProgressMax}]" : "") +
-            (Flags.HasFlag(NotificationFlags.OngoingEvent) ? " [ongoing]" : "");
+            (Indeterminate ? " [progress]" : ProgressMax > 0 ? $" [progress {Progress}/{ProgressMax}]" : "");
     }
 
     public partial class NotificationChannel : Java.Lang.Object
@@ -124,9 +123,10 @@ namespace AndroidX.Core.App
                 _notification.Indeterminate = indeterminate;
             });
 
-            public Builder SetOngoing(bool ongoing) => SetFlag(NotificationFlags.OngoingEvent, ongoing);
+            public Builder SetOngoing(bool ongoing) => Set(() => _notification.Flags = ongoing ? NotificationFlags.OngoingEvent : 0);
 
-            public Builder SetAutoCancel(bool autoCancel) => SetFlag(NotificationFlags.AutoCancel, autoCancel);
+            /// <summary>Nothing taps the device's notifications.</summary>
+            public Builder SetAutoCancel(bool autoCancel) => this;
 
             public Builder SetTimeoutAfter(long durationMs) => Set(() => _notification.TimeoutAfter = durationMs);
 
@@ -136,8 +136,6 @@ namespace AndroidX.Core.App
             public Builder SetVibrate(long[] pattern) => this;
 
             public Notification Build() => _notification;
-
-            Builder SetFlag(NotificationFlags flag, bool on) => Set(() => _notification.Flags = on ? _notification.Flags | flag : _notification.Flags & ~flag);
 
             Builder Set(Action change)
             {

@@ -62,7 +62,7 @@ namespace Android.Device
             else if (parts.Length == 2 && double.TryParse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out var lat) &&
                      double.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var lon))
             {
-                LocationManager.Position = new Android.Locations.Location(LocationManager.GpsProvider) { Latitude = lat, Longitude = lon, Accuracy = 5 };
+                LocationManager.Position = new Android.Locations.Location(LocationManager.GpsProvider) { Latitude = lat, Longitude = lon };
                 LocationServices.FusedLocationApi.Deliver();
             }
             else

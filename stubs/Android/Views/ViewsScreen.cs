@@ -95,13 +95,7 @@ namespace Android.Views
         static PopupMenu Menu()
         {
             var menu = PopupMenu.Showing;
-            return menu != null && Owner(menu.Context) == Device.TopActivity ? menu : null;
-        }
-
-        static Activity Owner(Context c)
-        {
-            while (!(c is Activity) && c is ContextWrapper w && w.BaseContext != null) c = w.BaseContext;
-            return c as Activity;
+            return menu != null && Dialog.OwnerOf(menu.Context) == Device.TopActivity ? menu : null;
         }
 
         static View Content(Activity activity) => activity?.FindViewById(Android.Resource.Id.Content);

@@ -53,7 +53,6 @@ namespace Android.Device
                     }
                     catch (Exception e)
                     {
-                        Console.Error.WriteLine(e);
                         return $"{e.GetType().Name}: {e.Message}";
                     }
                 });

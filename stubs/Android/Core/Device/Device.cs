@@ -54,6 +54,8 @@ namespace Android.Device
         public static void Start(Assembly app, string launchUri = null)
         {
             Stop();
+            if (AppAssembly != null)
+                ResetProcess();
             AppAssembly = app;
             AppResource = app.GetTypes().Where(t => t.Name == "Resource" && !t.IsNested).OrderBy(t => t.Namespace == app.GetName().Name ? 0 : 1).FirstOrDefault();
             _names = null;
@@ -90,6 +92,29 @@ namespace Android.Device
                 StartActivity(null, intent, -1);
             });
             RunUntilIdle();
+        }
+
+        /// <summary>
+        /// A new start is a new process: the static state of the app's Android code (the assemblies that use
+        /// Mono.Android) goes back to what it is when the process begins.
+        /// </summary>
+        static void ResetProcess()
+        {
+            var android = typeof(Device).Assembly.GetName().Name;
+            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies().Where(a => a.GetReferencedAssemblies().Any(r => r.Name == android)))
+                foreach (var type in assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+                {
+                    foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(f => !f.IsLiteral && !f.IsInitOnly))
+                        field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+                    if (type.TypeInitializer == null)
+                        continue;
+                    // ConstructorInfo.Invoke skips an initializer that already ran; a direct call runs it again.
+                    var rerun = new System.Reflection.Emit.DynamicMethod("rerun", null, Type.EmptyTypes, type.Module, true);
+                    var il = rerun.GetILGenerator();
+                    il.Emit(System.Reflection.Emit.OpCodes.Call, type.TypeInitializer);
+                    il.Emit(System.Reflection.Emit.OpCodes.Ret);
+                    ((Action)rerun.CreateDelegate(typeof(Action)))();
+                }
         }
 
         public static void RegisterSystemService(string name, Func<Context, Java.Lang.Object> factory) => SystemServices[name] = factory;

@@ -30,7 +30,7 @@ namespace Android.App
 {
     public partial class Dialog : Java.Lang.Object, IDialogInterface
     {
-        internal const int ButtonPositive = -1, ButtonNegative = -2, ButtonNeutral = -3;
+        internal const int ButtonPositive = -1, ButtonNegative = -2;
 
         /// <summary>The dialogs on the device's screen, oldest first.</summary>
         internal static readonly List<Dialog> Shown = new List<Dialog>();
@@ -39,7 +39,7 @@ namespace Android.App
         internal View CustomView;
         internal string[] Items;
         internal Action<IDialogInterface, int> ItemClick;
-        /// <summary>Buttons by "which" (positive -1, negative -2, neutral -3).</summary>
+        /// <summary>Buttons by "which" (positive -1, negative -2).</summary>
         internal readonly SortedDictionary<int, (string text, EventHandler<DialogClickEventArgs> handler)> Buttons = new SortedDictionary<int, (string, EventHandler<DialogClickEventArgs>)>();
         bool _cancelable = true;
         /// <summary>The run of the app that showed it.</summary>
@@ -103,14 +103,12 @@ namespace Android.App
         }
 
         /// <summary>The activity the dialog belongs to (null when it was made on a context of no activity).</summary>
-        internal Activity Owner
+        internal Activity Owner => OwnerOf(Context);
+
+        internal static Activity OwnerOf(Context c)
         {
-            get
-            {
-                var c = Context;
-                while (!(c is Activity) && c is ContextWrapper w && w.BaseContext != null) c = w.BaseContext;
-                return c as Activity;
-            }
+            while (!(c is Activity) && c is ContextWrapper w && w.BaseContext != null) c = w.BaseContext;
+            return c as Activity;
         }
     }
 

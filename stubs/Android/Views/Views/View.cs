@@ -16,7 +16,7 @@ namespace Android.Views
 
     public enum TextAlignment { TextEnd = 3 }
 
-    public enum MeasureSpecMode { Unspecified = 0, Exactly = 1073741824, AtMost = -2147483648 }
+    public enum MeasureSpecMode { Unspecified = 0, Exactly = 1073741824 }
 
     public interface IViewParent { }
 
