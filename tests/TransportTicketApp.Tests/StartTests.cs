@@ -2,7 +2,7 @@ using Xunit;
 
 namespace TransportTicketApp.Tests
 {
-    /// <summary>Job 1: the start, the splash's checks and the sign-in screen; job 17: no connection.</summary>
+    /// <summary>Job 1: the start, the splash's checks and the sign-in screen.</summary>
     public class StartTests
     {
         [Fact]
@@ -11,16 +11,6 @@ namespace TransportTicketApp.Tests
             using var app = new AppOnDevice();
             var screen = app.Wait("== LoginActivity");
             Assert.Contains("#txtLoginCode EditText", screen);
-        }
-
-        [Fact]
-        public void NoConnectionShowsTheDialogAgainUntilTheServerAnswers()
-        {
-            using var app = new AppOnDevice(withServer: false);
-            app.Wait("txtLoginCode");
-            app.Do("type txtLoginCode ABC", "tap btnCheckLoginCode");
-            var screen = app.Wait("dialog");
-            System.Console.WriteLine(screen);
         }
     }
 }

@@ -207,7 +207,7 @@ namespace AldeVia.AndroidLibrary.GeoBase
 
         public void UploadCompleted(Document result)
         {
-            UploadImageNotification?.ShowNotificationStop(true);
+            UploadImageNotification?.ShowNotificationStop(result != null);
             // The uploaded document replaces the current one, so later Get calls return the server
             // copy.
             Set(result);

@@ -40,10 +40,10 @@ namespace TransportTicketApp.Pages
         public LoadRegistrationActivity LoadRegistrationActivity { get; set; }
 
         /// <summary>
-        /// Only manual entry confirms through the button. The scan flow fills the form and waits
-        /// for the driver to switch tabs.
+        /// Both the scan and the manual entry confirm through the button; with no option chosen
+        /// it stays hidden.
         /// </summary>
-        public override bool RequiresConfirmButton => _selectedTabIndex == 1;
+        public override bool RequiresConfirmButton => _selectedTabIndex >= 0;
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {

@@ -110,9 +110,8 @@ namespace TransportTicketApp.Pages
         // greys out if a loading process starts
         public override void OnIsLoadingChanged(bool isLoading)
         {
-            // This can re-enable the button after loading even when the company list turned out
-            // empty.
-            _btnConfirmCompany.Enabled = !isLoading;
+            // The end of loading is posted after the Done handler, so an empty company list keeps it disabled here.
+            _btnConfirmCompany.Enabled = !isLoading && _companies?.Length != 0;
         }
     }
 }

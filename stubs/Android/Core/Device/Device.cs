@@ -65,6 +65,7 @@ namespace Android.Device
             // The app's SpecialFolder.LocalApplicationData, which Android keeps in the app's private folder.
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateDirectory(Path.Combine(DataDir, "files", ".local", "share")).FullName);
             Java.Util.Locale.Reset();
+            PlatformDevice.Reset();
             SharedPreferences.Reset();
             AndroidX.Lifecycle.ProcessLifecycleOwner.Reset();
             ResetApps();
