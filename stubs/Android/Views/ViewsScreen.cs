@@ -25,7 +25,10 @@ namespace Android.Views
                 var view = Find(id) as TextView ?? throw new ArgumentException($"#{id} is no text field");
                 if (!view.Enabled) throw new InvalidOperationException($"#{id} is disabled");
                 view.RequestFocus();
+                var error = view.Error;
                 view.Text = view.Typeable(text);
+                // Typing hides an error the typing did not change, as Android's hideErrorIfUnchanged does.
+                if (view.Error == error) view.Error = null;
             });
             Device.RegisterCommand("check", a =>
             {

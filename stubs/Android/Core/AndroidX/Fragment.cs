@@ -65,6 +65,8 @@ namespace AndroidX.Fragment.App
         internal int State;
         internal int ContainerId;
         internal int BackStackNesting;
+        /// <summary>The view tree's state, saved when the view goes and restored into the next one, as AndroidX does.</summary>
+        System.Collections.Generic.Dictionary<int, object> _savedViewState;
 
         public Fragment() { }
 
@@ -122,6 +124,9 @@ namespace AndroidX.Fragment.App
                     View = OnCreateView(LayoutInflater, container, null);
                     if (View != null)
                         container?.AddView(View);
+                    if (_savedViewState != null)
+                        View?.RestoreHierarchyState(_savedViewState);
+                    _savedViewState = null;
                     break;
                 case 2 when target > 2:
                     State = 3;
@@ -138,6 +143,7 @@ namespace AndroidX.Fragment.App
                     break;
                 case 2:
                     State = 1;
+                    View?.SaveHierarchyState(_savedViewState = new System.Collections.Generic.Dictionary<int, object>());
                     (View?.Parent as ViewGroup)?.RemoveView(View);
                     View = null;
                     break;

@@ -271,7 +271,9 @@ namespace Android.Device
         public Permission Check(string permission)
         {
             lock (_granted)
-                return !Dangerous.Contains(permission) || _granted.Contains(permission) ? Permission.Granted : Permission.Denied;
+                // An app holding WRITE_EXTERNAL_STORAGE is implicitly granted READ_EXTERNAL_STORAGE.
+                return !Dangerous.Contains(permission) || _granted.Contains(permission) ||
+                    permission == Android.Manifest.Permission.ReadExternalStorage && _granted.Contains(Android.Manifest.Permission.WriteExternalStorage) ? Permission.Granted : Permission.Denied;
         }
 
         public bool ShouldShowRationale(string permission)

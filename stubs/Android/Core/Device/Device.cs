@@ -54,8 +54,6 @@ namespace Android.Device
         public static void Start(Assembly app, string launchUri = null)
         {
             Stop();
-            if (AppAssembly != null)
-                ResetProcess();
             AppAssembly = app;
             AppResource = app.GetTypes().Where(t => t.Name == "Resource" && !t.IsNested).OrderBy(t => t.Namespace == app.GetName().Name ? 0 : 1).FirstOrDefault();
             _names = null;

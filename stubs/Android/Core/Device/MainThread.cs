@@ -15,6 +15,8 @@ namespace Android.Device
         /// <summary>The device counts as idle only after this long with nothing run, posted or answered.</summary>
         const long QuietMs = 80;
         const long IdleTimeoutMs = 10000;
+        /// <summary>After an HTTP answer the device stays busy until the app posts its handling of it, or this long (ms).</summary>
+        const long AnswerMs = 1000;
 
         static readonly object Gate = new object();
         static readonly List<(long due, long seq, Action action)> Queue = new List<(long, long, Action)>();
@@ -95,7 +97,7 @@ namespace Android.Device
                     {
                         Interlocked.Decrement(ref _httpInFlight);
                         lock (Gate)
-                            _lastActivity = Now;
+                            _lastActivity = Now + AnswerMs;
                     },
                 };
                 ActivitySource.AddActivityListener(_httpListener);
@@ -120,6 +122,8 @@ namespace Android.Device
             if (thread != Thread.CurrentThread)
                 thread.Join();
             _uiThread = null;
+            // The process ends here, so what the host sets before the next Start (e.g. the API address) stays.
+            ResetProcess();
         }
 
         static void Loop()
@@ -155,7 +159,7 @@ namespace Android.Device
                 lock (Gate)
                 {
                     _busy = false;
-                    _lastActivity = Now;
+                    _lastActivity = Math.Max(_lastActivity, Now);
                     Monitor.PulseAll(Gate);
                 }
             }

@@ -88,7 +88,8 @@ namespace BrireZo.Mobile.Domain
         private static object ConvertTo(object value, Type type)
         {
             var target = Nullable.GetUnderlyingType(type) ?? type;
-            if (value == null)
+            // An empty field is no value for a number or a date.
+            if (value == null || value as string == "" && target != typeof(string))
                 return target == type && type.IsValueType ? Activator.CreateInstance(type) : null;
             if (target.IsInstanceOfType(value))
                 return value;

@@ -41,9 +41,9 @@ namespace BrireZo.Mobile.Domain
         public override string ToString()
         {
             if (!string.IsNullOrEmpty(MachineNumber))
-                return TimeStamp.ToString(@"hh\:mm") + " - " + MachineNumber;
+                return TimeStamp.ToString(@"HH\:mm") + " - " + MachineNumber;
             else
-                return TimeStamp.ToString(@"hh\:mm");
+                return TimeStamp.ToString(@"HH\:mm");
         }
     }
 
