@@ -103,9 +103,9 @@ namespace TransportTicketApp.Tests
         {
             Wait("txtLoginCode");
             Do("type txtLoginCode " + loginCode, "tap btnCheckLoginCode");
-            Wait("btnConfirmUser");
+            Wait("#ddlUsers Spinner \"");
             Do("tap btnConfirmUser");
-            Wait("btnConfirmCompany");
+            Wait("#ddlCompanies Spinner \"");
             Do($"select ddlCompanies {company}", "tap btnConfirmCompany");
             if (!Screen.Contains("HomeActivity"))
                 Wait("btnConfirmUserType");

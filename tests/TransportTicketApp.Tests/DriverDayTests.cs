@@ -57,7 +57,7 @@ namespace TransportTicketApp.Tests
             app.Wait("End day");
             app.Do("location 51.05 3.73", "item gridList 0", "select scOptions 1", "tap btnWorkplace");
             var screen = app.Wait("100+ results");
-            Assert.True(screen.IndexOf("Site 129") < screen.IndexOf("Site 128"));
+            Assert.InRange(screen.IndexOf("Site 129"), 0, screen.IndexOf("Site 128"));
             Assert.DoesNotContain("Site 000", screen);
             app.Do("scroll lstItems");
             app.Wait("Site 000");
@@ -108,7 +108,7 @@ namespace TransportTicketApp.Tests
             app.Wait("End day");
             app.Do("location 51.05 3.73", "item gridList 0", "select scOptions 1");
             app.Do("type txtWorkplaceNumber WP009", "type txtFreight 12", "type txtQuantity 3", "tap btn_confirm_registration");
-            Assert.Contains("[error: Enter the ticket number.]", app.Wait("[error:"));
+            app.Wait("[error: Enter the ticket number.]");
             Assert.Contains("Enter the ticket number.", app.Line("txtTicketNumber"));
             Assert.Empty(Loads(app));
         }
@@ -136,7 +136,8 @@ namespace TransportTicketApp.Tests
             app.Wait("#txt_mileage");
             Assert.Contains("\"Already loaded\"", app.Line("cb_loaded"));
             app.Do("check cb_loaded", "tap btn_confirm_registration");
-            Assert.Contains("[error: Enter the mileage.]", app.Wait("[error:"));
+            app.Wait("[error: Enter the mileage.]");
+            Assert.Contains("Enter the mileage.", app.Line("txt_mileage"));
             app.Do("type txt_mileage 1234", "tap btn_confirm_registration");
             Assert.Contains("\"Start job\"", app.Wait("== HomeActivity"));
         }
