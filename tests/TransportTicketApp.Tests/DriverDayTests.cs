@@ -79,7 +79,7 @@ namespace TransportTicketApp.Tests
             app.Do("select ddl_ticket_number 0");
             Assert.Contains("\"WP009\"", app.Line("txt_workplace_number"));
             Assert.Contains("\"12\"", app.Line("txt_freight"));
-            Assert.Contains("\"Number\"", app.Line("txt_unit"));
+            Assert.Contains("\"Units\"", app.Line("txt_unit"));
             Assert.Contains("\"5\"", app.Line("txt_quantity"));
             app.Do("type txt_quantity 2", "tap btn_confirm_registration");
             app.Wait("== HomeActivity");
@@ -167,7 +167,7 @@ namespace TransportTicketApp.Tests
             var ticket = Api(app, HttpMethod.Post, "api/mobile/transportticket", new { Date = DateTime.Today.ToString("yyyy-MM-dd'T'00:00:00"), TransportTicketCompanyId = Noordveld, TransportTicketUserType = 0 });
             foreach (var type in types)
                 Api(app, HttpMethod.Put, "api/mobile/transportticketregistration/" + type,
-                    new { TransportTicketId = ticket["Id"], TicketNumber = "T-100", WorkplaceNumber = "WP009", Freight = 12, Quantity = 5.5, QuantityType = 3 });
+                    new { TransportTicketId = ticket["Id"], TicketNumber = "T-100", WorkplaceNumber = "WP009", Freight = 12, Quantity = 5.5, QuantityType = 1 });
         }
     }
 }

@@ -162,9 +162,9 @@ namespace TransportTicketApp.Pages
             if (visible)
             {
                 // Quantity defaults to what remains on the selected load; for a remaining quantity
-                // of 12.7 counted as Number it becomes 12.
+                // of 12.7 counted in units it becomes 12.
                 Model.Quantity = _loads[e.Position].RemainingQuantity;
-                if (_loads[e.Position].QuantityType == TransportTicketRegistrationQuantityType.Number)
+                if (_loads[e.Position].QuantityType == TransportTicketRegistrationQuantityType.Unit)
                 {
                     // Whole-number units get a keyboard without a decimal point.
                     _txtQuantity.InputType = InputTypes.ClassNumber;

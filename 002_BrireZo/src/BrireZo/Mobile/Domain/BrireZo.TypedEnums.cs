@@ -391,7 +391,6 @@ namespace BrireZo.Mobile.Domain
 		Cubic = 0,
 		Unit = 1,
 		Kgs = 2,
-		Number = 3,
 	}
     public enum TransportTicketRegistrationType : int
 	{
