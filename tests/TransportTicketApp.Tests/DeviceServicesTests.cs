@@ -17,7 +17,7 @@ namespace TransportTicketApp.Tests
         static void StartDay(AppOnDevice app)
         {
             app.SignIn("DRIVER1");
-            app.Do("item gridList 0", "tap btn_confirm_registration");
+            app.Do("location 50.85 4.35", "item gridList 0", "tap btn_confirm_registration");
             app.Wait("\"Load\"");
         }
 
@@ -56,8 +56,9 @@ namespace TransportTicketApp.Tests
             app.StopServer();
             app.Do("type txtLoginCode DRIVER1", "tap btnCheckLoginCode");
             app.Wait("\"No connection\"");
+            // OK pings; while the server is away the dialog comes back.
             app.Do("dialog OK");
-            Assert.Contains("\"No connection\"", app.Wait("\"No connection\""));
+            app.Wait("\"No connection\"");
 
             app.StartServer();
             app.Do("dialog OK");
@@ -68,18 +69,16 @@ namespace TransportTicketApp.Tests
         public void ErrorStatusShowsNoDataAndOkGoesBack()
         {
             using var app = new AppOnDevice();
-            app.Wait("txtLoginCode");
-            app.Do("type txtLoginCode DRIVER1", "tap btnCheckLoginCode");
-            app.Wait("btnConfirmUser");
-            // The server forgets the code: the companies of the signed-in user are refused (401).
+            StartDay(app);
+            // A new server has no tickets: the open loads of the app's ticket are not found (404).
             app.StopServer();
-            app.StartServer(s => s["Users"].First(u => (string)u["VerificationCode"] == "DRIVER1")["VerificationCode"] = "GONE1");
-            app.Do("tap btnConfirmUser");
+            app.StartServer();
+            app.Do("item gridList 1");
             app.Wait("\"No data\"");
 
             app.Do("dialog OK");
             Assert.DoesNotContain("\"No data\"", app.Screen);
-            Assert.Contains("#btnConfirmUser", app.Screen);
+            Assert.Contains("== HomeActivity", app.Screen);
         }
 
         [Fact]
@@ -162,7 +161,7 @@ namespace TransportTicketApp.Tests
             using (var image = new Image<Rgb24>(16, 16))
                 image.SaveAsPng(picture);
             app.SignIn("DRIVER1");
-            app.Do("item gridList 0", "permissions deny", "tap btnPicture");
+            app.Do("location 50.85 4.35", "item gridList 0", "permissions deny", "tap btnPicture");
             Assert.DoesNotContain("IMAGE_CAPTURE", app.Screen);
 
             app.Do("permissions grant", "tap btnPicture", "photo " + picture, "tap btnDeletePicture");

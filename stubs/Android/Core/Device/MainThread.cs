@@ -45,7 +45,7 @@ namespace Android.Device
 
         /// <summary>
         /// Waits (up to 10 s) until the UI thread has nothing to run, no delayed message is due soon, no HTTP request
-        /// of the app is on its way and nothing happened for a short while. Does nothing when called on the UI thread.
+        /// of the app is on its way or waiting for a pool thread, and nothing happened for a short while. Does nothing when called on the UI thread.
         /// </summary>
         public static void RunUntilIdle()
         {
@@ -57,7 +57,7 @@ namespace Android.Device
                 while (Now < deadline)
                 {
                     var now = Now;
-                    if (!_busy && Volatile.Read(ref _httpInFlight) == 0 && now - _lastActivity >= QuietMs && !Queue.Any(m => m.due <= now + IdleHorizonMs))
+                    if (!_busy && Volatile.Read(ref _httpInFlight) == 0 && ThreadPool.PendingWorkItemCount == 0 && now - _lastActivity >= QuietMs && !Queue.Any(m => m.due <= now + IdleHorizonMs))
                         return;
                     Monitor.Wait(Gate, 10);
                 }
