@@ -46,13 +46,13 @@ namespace TransportTicketApp
         public override void OnPermissionsResult(int requestCode, Permission[] grantResults)
         {
             if (requestCode == LocationInstance.RequestCodes.REQUEST_LOCATION_PERMISSION)
-                Continue(() => _locationInstance.OnPermissionsUpdated());
+                Continue(() => _locationInstance.OnPermissionsUpdated(), HasPermission());
         }
 
         public override void OnActivityResult(int requestCode, Result resultCode)
         {
             if (LocationInstance.RequestCodes.AllCodes.Contains(requestCode))
-                Continue(() => _locationInstance.OnActivityResult(resultCode));
+                Continue(() => _locationInstance.OnActivityResult(resultCode), false);
         }
 
         /// <summary>
@@ -60,13 +60,12 @@ namespace TransportTicketApp
         /// new prompt, the user has declined for good and the check fails; only a permission that
         /// was granted just now is waited on, as the settings check it starts answers later.
         /// </summary>
-        private void Continue(Action handResult)
+        private void Continue(Action handResult, bool grantedNow)
         {
-            var hadPermission = HasPermission();
             _prompted = false;
             handResult();
 
-            if (!Passed() && !_prompted && (hadPermission || !HasPermission()))
+            if (!Passed() && !_prompted && !grantedNow)
                 End(false);
         }
 

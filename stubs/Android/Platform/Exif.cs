@@ -40,5 +40,5 @@ namespace AndroidX.ExifInterface.Media
 
 namespace Android.Media
 {
-    public enum Orientation { Normal = 1, Rotate180 = 3, Rotate90 = 6, Rotate270 = 8 }
+    public enum Orientation { Rotate180 = 3, Rotate90 = 6, Rotate270 = 8 }
 }

@@ -179,7 +179,7 @@ namespace Android.Graphics
     /// <summary>Drawing on the device is not rendered (DESIGN.md), so paints and canvases keep no strokes.</summary>
     public partial class Paint : Java.Lang.Object
     {
-        public enum Style { Fill, Stroke }
+        public enum Style { Fill }
 
         public Color Color { get; set; }
 

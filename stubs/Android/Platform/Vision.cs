@@ -7,7 +7,7 @@ using Android.Views;
 
 namespace Android.Gms.Vision
 {
-    public enum CameraFacing { Back = 0, Front = 1 }
+    public enum CameraFacing { Back = 0 }
 
     public abstract partial class Detector : Java.Lang.Object
     {

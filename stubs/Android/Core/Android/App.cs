@@ -23,13 +23,11 @@ namespace Android.App
     [Flags]
     public enum StartCommandFlags
     {
-        Redelivery = 1,
     }
 
     [Flags]
     public enum PendingIntentFlags
     {
-        UpdateCurrent = 0x08000000,
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -172,12 +170,6 @@ namespace Android.App
         {
             Content.RemoveAllViews();
             LayoutInflater.Inflate(layoutResID, Content, true);
-        }
-
-        public virtual void SetContentView(View view)
-        {
-            Content.RemoveAllViews();
-            Content.AddView(view);
         }
 
         public View FindViewById(int id) => Content.FindViewById(id);

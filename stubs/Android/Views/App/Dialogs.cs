@@ -11,7 +11,6 @@ namespace Android.Content
     public interface IDialogInterface
     {
         void Cancel();
-        void Dismiss();
     }
 
     public interface IDialogInterfaceOnClickListener
