@@ -17,7 +17,7 @@ namespace AldeVia.AndroidLibrary
 
             var langCode = languageCode.Split('_')[0].ToLowerInvariant();
             return EnumExtensions.GetValues<Language>().ToList()
-                .FirstOrDefault(x => x.GetCode().Contains(langCode, StringComparison.InvariantCultureIgnoreCase));
+                .FirstOrDefault(x => x.GetCode().Split('_')[0].Equals(langCode, StringComparison.InvariantCultureIgnoreCase));
         }
 
         public static Language ToLanguage(this Locale locale)

@@ -18,7 +18,7 @@ namespace TransportTicketApp
             this.DisplayErrorAction = displayError;
         }
 
-        public void ClearErrors() { }
+        public void ClearErrors() { IsValid = true; }
         public void DisplayError(string error)
         {
             DisplayErrorAction?.OnLocationRequired();
@@ -53,7 +53,7 @@ namespace TransportTicketApp
             this.DisplayErrorAction = displayError;
         }
 
-        public void ClearErrors() { }
+        public void ClearErrors() { IsValid = true; }
         public void DisplayError(string error)
         {
             DisplayErrorAction?.OnLocationRequired();

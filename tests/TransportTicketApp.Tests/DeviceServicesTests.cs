@@ -1,6 +1,8 @@
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using AldeVia.AndroidLibrary.Util;
+using Android.Device;
 using BrireZo.Mobile.Domain;
 using Microsoft.WindowsAzure.Storage;
 using Newtonsoft.Json.Linq;
@@ -46,6 +48,26 @@ namespace TransportTicketApp.Tests
             Assert.DoesNotContain("\"Location disabled\"", app.Screen);
             app.Do("location 51.05 3.72");
             Assert.Equal(3.72, TransportTicketApplication.LastLocation.Longitude);
+        }
+
+        [Fact]
+        public void TheLocationFlowAsksOnceToTurnLocationOnAndStaysStoppedAfterStop()
+        {
+            using var app = new AppOnDevice();
+            app.Wait("== LoginActivity");
+            var location = LocationInstance.GetInstance(Device.TopActivity);
+            var prompts = 0;
+            app.Do("location off");
+            LibraryRulesTests.Ui(() => { location.RequestResolutionForResult += (s, e) => prompts++; location.Stop(); location.Start(); return 0; });
+            Device.RunUntilIdle();
+            Assert.Equal(1, prompts);
+
+            // Stopped while the flow's retry of a second later is still pending.
+            app.Do("location on", "location 50.85 4.35");
+            LibraryRulesTests.Ui(() => { location.Stop(); location.Start(); Device.PostDelayed(location.Stop, 500); return 0; });
+            Device.RunUntilIdle();
+            app.Do("location 51.05 3.72");
+            Assert.Equal(4.35, TransportTicketApplication.LastLocation.Longitude);
         }
 
         [Fact]
@@ -123,6 +145,12 @@ namespace TransportTicketApp.Tests
             Assert.DoesNotContain("#surface_view", app.Screen);
             Assert.DoesNotContain("#llHideableContent", app.Screen);
 
+            // The camera alone granted: storage refused leaves the scan too.
+            Device.Permissions.GrantRequests = true;
+            LibraryRulesTests.Ui(() => { Device.TopActivity.RequestPermissions(new[] { Android.Manifest.Permission.Camera }, 9); return 0; });
+            app.Do("permissions deny", "select scOptions 0");
+            Assert.DoesNotContain("#surface_view", app.Screen);
+
             app.Do("permissions grant", "select scOptions 0");
             Assert.Contains("#surface_view", app.Screen);
             app.Do("scan not a load");
@@ -151,6 +179,22 @@ namespace TransportTicketApp.Tests
             blob.DownloadToStreamAsync(uploaded).Wait();
             Assert.Equal("JPEG", Image.DetectFormat(uploaded.ToArray()).Name);
             Assert.Equal(64, Image.Identify(uploaded.ToArray()).Width);
+        }
+
+        [Fact]
+        public void ThePhotoOfTheCameraReachesTheHelperOfAScreenMadeAgainMeanwhile()
+        {
+            using var app = new AppOnDevice(withServer: false);
+            var picture = Path.Combine(app.DataDir, "picture.png");
+            using (var image = new Image<Rgb24>(16, 16))
+                image.SaveAsPng(picture);
+            app.Wait("== LoginActivity");
+            var activity = Device.TopActivity;
+            LibraryRulesTests.Ui(() => { new ImageHelper(activity).TakePicture(activity); return 0; });
+            app.Do("photo " + picture);
+
+            var helper = LibraryRulesTests.Ui(() => { var made = new ImageHelper(activity); made.HandleResponse(5000, Android.App.Result.Ok, null); return made; });
+            Assert.Equal(16, helper.Result.Bitmap.Width);
         }
 
         [Fact]

@@ -136,12 +136,31 @@ namespace TransportTicketApp.Tests
             Assert.Equal(new[] { Android.Manifest.Permission.Camera + " Granted", Android.Manifest.Permission.WriteExternalStorage + " Denied" }, passed);
         }
 
+        [Fact]
+        public void SpinnerErrorIsWrittenOnceOnTheSelectedItemUntilItIsCleared()
+        {
+            const int item = TransportTicketApp.Resource.Layout.spinner_item, text = TransportTicketApp.Resource.Id.txtEntry;
+            var spinner = Ui(() => new Spinner(Device.TopActivity, null) { Adapter = new ArrayAdapter<string>(Device.TopActivity, item, text, new[] { "Sand", "Gravel" }) });
+            Device.RunUntilIdle();
+            var size = Ui(() => spinner.SelectedView.FindViewById<TextView>(text).TextSize);
+            var behavior = new SpinnerArrayAdapterPropertyBehavior<string>(spinner, item, text);
+            Ui(() => { behavior.DisplayError("Wrong"); behavior.DisplayError("Wrong"); spinner.SetSelection(1); return 0; });
+            Device.RunUntilIdle();
+            var shown = Ui(() => spinner.SelectedView.FindViewById<TextView>(text));
+            Assert.Equal(("Wrong  ", size / 2), (shown.Text, shown.TextSize));
+
+            Ui(() => { behavior.ClearErrors(); spinner.SetSelection(0); return 0; });
+            Device.RunUntilIdle();
+            shown = Ui(() => spinner.SelectedView.FindViewById<TextView>(text));
+            Assert.Equal(("Sand", null), (shown.Text, shown.Error));
+        }
+
         private static LoadingButton SignInButton() =>
             LayoutInflater.From(Device.TopActivity).Inflate(TransportTicketApp.Resource.Layout.fragment_login_code, null)
                 .FindViewById<LoadingButton>(TransportTicketApp.Resource.Id.btnCheckLoginCode);
 
         /// <summary>Runs the function on the device's UI thread and hands back its result.</summary>
-        private static T Ui<T>(Func<T> function)
+        internal static T Ui<T>(Func<T> function)
         {
             T result = default;
             Exception error = null;

@@ -43,8 +43,8 @@ namespace AldeVia.AndroidLibrary.Code
             // By default only ACTION_TAG_DISCOVERED intents are dispatched.
             _filters = filters ?? new IntentFilter[] { new IntentFilter(NfcAdapter.ActionTagDiscovered) };
             // SingleTop relaunches the same activity so the tag arrives through OnNewIntent and no
-            // new instance is created.
-            _pendingIntent = pendingIntent ?? PendingIntent.GetActivity(context, 0, new Intent(context, Activity.GetType()).AddFlags(ActivityFlags.SingleTop), 0);
+            // new instance is created. Mutable, as the system adds the tag to the intent.
+            _pendingIntent = pendingIntent ?? PendingIntent.GetActivity(context, 0, new Intent(context, Activity.GetType()).AddFlags(ActivityFlags.SingleTop), PendingIntentFlags.Mutable);
 
             Init();
         }
@@ -54,14 +54,10 @@ namespace AldeVia.AndroidLibrary.Code
 
         private void Init()
         {
-            // Remove before adding so the observer is never registered twice.
-            Activity.Lifecycle.RemoveObserver(this);
-            Activity.Lifecycle.AddObserver(this);
-
             _nfcAdapter = NfcAdapter.GetDefaultAdapter(Context);
 
-            // Both checks run after the observer is registered, so a constructor that throws here
-            // still leaves the observer attached to the lifecycle.
+            // Both checks run before the observer is registered, so a constructor that throws here
+            // leaves nothing attached to the lifecycle.
             if (_nfcAdapter == null)
             {
                 throw new NfcException("There is no NFC on this device.", NfcExceptionType.NfcMissing);
@@ -71,6 +67,10 @@ namespace AldeVia.AndroidLibrary.Code
             {
                 throw new NfcException("Nfc is disabled on this device.", NfcExceptionType.NfcDisabled);
             }
+
+            // Remove before adding so the observer is never registered twice.
+            Activity.Lifecycle.RemoveObserver(this);
+            Activity.Lifecycle.AddObserver(this);
         }
 
         public bool OnNewIntent(Intent intent)

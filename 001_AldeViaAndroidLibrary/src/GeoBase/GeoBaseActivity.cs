@@ -40,6 +40,12 @@ namespace AldeVia.AndroidLibrary.GeoBase
         public event EventHandler<PermissionGranterEventArgs> PermissionGranted;
 
         /// <summary>
+        /// The handlers this activity set last; they are let go when it is destroyed.
+        /// </summary>
+        private Action _noConnectionHandler;
+        private Action<HttpStatusCode?, int?> _errorHandler;
+
+        /// <summary>
         /// The collection may change on worker threads, so the loading callback is moved to the UI
         /// thread. A non-empty collection means loading.
         /// </summary>
@@ -62,7 +68,7 @@ namespace AldeVia.AndroidLibrary.GeoBase
         {
             // Handlers are set on every resume, so the activity in the foreground receives
             // connection and error callbacks.
-            AccessContext.NoConnectionHandler = () =>
+            AccessContext.NoConnectionHandler = _noConnectionHandler = () =>
             {
                 RunOnUiThread(new System.Action(() =>
                 {
@@ -70,7 +76,7 @@ namespace AldeVia.AndroidLibrary.GeoBase
                 }));
             };
 
-            AccessContext.ErrorHandler = (code, res) =>
+            AccessContext.ErrorHandler = _errorHandler = (code, res) =>
             {
                 RunOnUiThread(new System.Action(() =>
                 {
@@ -79,6 +85,20 @@ namespace AldeVia.AndroidLibrary.GeoBase
             };
 
             base.OnResume();
+        }
+
+        /// <summary>
+        /// The handlers still set by this activity go back to the defaults, so they hold no
+        /// destroyed activity; those of another activity stay.
+        /// </summary>
+        protected override void OnDestroy()
+        {
+            if (AccessContext.NoConnectionHandler == _noConnectionHandler)
+                AccessContext.NoConnectionHandler = () => { };
+            if (AccessContext.ErrorHandler == _errorHandler)
+                AccessContext.ErrorHandler = AccessContext.DefaultErrorHandler;
+
+            base.OnDestroy();
         }
 
         public void StartActivity<T>() where T : GeoBaseActivity

@@ -56,15 +56,27 @@ namespace AldeVia.AndroidLibrary.GeoBase
         {
             base.OnAttach(context);
 
-            // The handler is added on every attach and never removed, so repeated attaches forward
-            // each result more than once.
+            // The handler is added on every attach and removed on detach, so each result is
+            // forwarded once.
             if (context is IPermissionGranter permissionGranter)
             {
-                permissionGranter.PermissionGranted += (obj, e) =>
-                {
-                    PermissionGranted?.Invoke(obj, e);
-                };
+                permissionGranter.PermissionGranted += Host_PermissionGranted;
             }
+        }
+
+        public override void OnDetach()
+        {
+            if (Activity is IPermissionGranter permissionGranter)
+            {
+                permissionGranter.PermissionGranted -= Host_PermissionGranted;
+            }
+
+            base.OnDetach();
+        }
+
+        private void Host_PermissionGranted(object sender, PermissionGranterEventArgs e)
+        {
+            PermissionGranted?.Invoke(sender, e);
         }
 
         /// <summary>

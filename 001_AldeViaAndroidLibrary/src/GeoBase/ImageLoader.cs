@@ -125,9 +125,7 @@ namespace AldeVia.AndroidLibrary.GeoBase
             }
             catch
             {
-                // A null options value reaches this catch and throws again here, because
-                // ErrorPlaceholder is read from it.
-                target?.OnLoadFailed(options.ErrorPlaceholder);
+                target?.OnLoadFailed((options ?? DefaultOptions).ErrorPlaceholder);
             }
         }
 

@@ -48,6 +48,12 @@ namespace AldeVia.AndroidLibrary.GeoBase
 
         public bool IsValid { get; set; } = true;
 
+        /// <summary>
+        /// Set while this field's own permission requests are answered, so that only those answers
+        /// open the camera.
+        /// </summary>
+        private bool _permissionRequested;
+
         public class Options
         {
             public Activity Activity { get; set; }
@@ -83,6 +89,7 @@ namespace AldeVia.AndroidLibrary.GeoBase
             ImageView = options.ImageView;
             BtnDeletePicture = options.BtnDeletePicture;
             ImageBorderRadius = options.ImageBorderRadius;
+            Resources = options.Resources;
 
             if (BtnDeletePicture != null)
             {
@@ -108,8 +115,14 @@ namespace AldeVia.AndroidLibrary.GeoBase
         /// </summary>
         private void PermissionGranter_PermissionGranted(object sender, PermissionGranterEventArgs e)
         {
+            if (!_permissionRequested)
+            {
+                return;
+            }
+
             if (e.GrantResults.Any(m => m == Permission.Denied))
             {
+                _permissionRequested = false;
                 return;
             }
 
@@ -119,6 +132,8 @@ namespace AldeVia.AndroidLibrary.GeoBase
                 PermissionGranter.PermissionRequested(Android.Manifest.Permission.WriteExternalStorage);
                 return;
             }
+
+            _permissionRequested = false;
 
             // The camera is opened only once both camera and storage permissions are held.
             if (PermissionHelper.HasPermission(Context, Android.Manifest.Permission.Camera))
@@ -222,12 +237,14 @@ namespace AldeVia.AndroidLibrary.GeoBase
             // Camera permission is requested first; the granted callback then asks for storage.
             if (!PermissionHelper.HasPermission(Context, Android.Manifest.Permission.Camera))
             {
+                _permissionRequested = true;
                 PermissionGranter.PermissionRequested(Android.Manifest.Permission.Camera);
                 return;
             }
 
             if (!PermissionHelper.HasPermission(Context, Android.Manifest.Permission.WriteExternalStorage))
             {
+                _permissionRequested = true;
                 PermissionGranter.PermissionRequested(Android.Manifest.Permission.WriteExternalStorage);
                 return;
             }
@@ -257,15 +274,24 @@ namespace AldeVia.AndroidLibrary.GeoBase
                     var targetPath = System.IO.Path.Combine(UploadPath, result.File.Name);
 
                     // The upload is fire-and-forget on a background thread, so this try/catch only
-                    // sees errors raised before the task starts, not during the upload.
+                    // sees errors raised before the task starts; one during the upload is logged
+                    // inside the task and shown as a failed upload.
                     _ = Task.Run(async () =>
                     {
-                        FileSyncer.Instance.Initialize(FileSyncerDelegate);
+                        try
+                        {
+                            FileSyncer.Instance.Initialize(FileSyncerDelegate);
 
-                        // Passing the current document id lets the upload be tied to the existing
-                        // document, if any.
-                        var uploadRequest = await FileSyncer.Instance.CreateUploadRequest(sourceFilePath, targetPath, id, DocumentType, Document?.Id);
-                        await FileSyncer.Instance.UploadFile(uploadRequest, this);
+                            // Passing the current document id lets the upload be tied to the existing
+                            // document, if any.
+                            var uploadRequest = await FileSyncer.Instance.CreateUploadRequest(sourceFilePath, targetPath, id, DocumentType, Document?.Id);
+                            await FileSyncer.Instance.UploadFile(uploadRequest, this);
+                        }
+                        catch (System.Exception ex)
+                        {
+                            AccessContext.Logger.LogException(ex);
+                            UploadImageNotification?.ShowNotificationStop(false);
+                        }
                     });
                 }
                 catch (System.Exception ex)

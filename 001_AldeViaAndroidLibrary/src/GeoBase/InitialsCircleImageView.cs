@@ -141,7 +141,8 @@ namespace AldeVia.AndroidLibrary.GeoBase
                 _backgroundColor = typedArray.GetColor(Resource.Styleable.InitialsCircleImageView_backgroundColor, (int)Color.White);
                 _processingBackgroundColor = typedArray.GetColor(Resource.Styleable.InitialsCircleImageView_loadingBackgroundColor, (int)Color.Gray);
                 _txtInitials.SetTextColor(typedArray.GetColor(Resource.Styleable.InitialsCircleImageView_textColor, (int)Color.Black));
-                _txtInitials.TextSize = typedArray.GetDimension(Resource.Styleable.InitialsCircleImageView_textSize, DEFAULT_TEXT_SIZE);
+                // The attribute is read in pixels; the default stays in sp.
+                _txtInitials.SetTextSize(ComplexUnitType.Px, typedArray.GetDimension(Resource.Styleable.InitialsCircleImageView_textSize, TypedValue.ApplyDimension(ComplexUnitType.Sp, DEFAULT_TEXT_SIZE, context.Resources.DisplayMetrics)));
                 string text = typedArray.GetString(Resource.Styleable.InitialsCircleImageView_text);
                 _txtInitials.Text = text.GetInitials();
             }

@@ -117,11 +117,12 @@ namespace AldeVia.AndroidLibrary.GeoBase
 
         protected virtual void Initialize(Context context, IAttributeSet attrs)
         {
-            // Layout parameters are built from the XML so NormalState can copy the width.
-            LayoutParameters = GenerateLayoutParams(attrs);
-
             if (attrs != null)
             {
+                // Layout parameters are built from the XML so NormalState can copy the width; a
+                // button made in code has none until its parent gives them.
+                LayoutParameters = GenerateLayoutParams(attrs);
+
                 TypedArray a = context.ObtainStyledAttributes(attrs, Resource.Styleable.LoadingButton);
                 Text = a.GetString(Resource.Styleable.LoadingButton_text);
 
@@ -162,6 +163,7 @@ namespace AldeVia.AndroidLibrary.GeoBase
                 {
                     IsLoading = false;
                 });
+                timer.Dispose();
             };
             timer.Enabled = true;
             timer.Start();
@@ -186,8 +188,7 @@ namespace AldeVia.AndroidLibrary.GeoBase
 
             public override void Draw(LoadingButton btn)
             {
-                // The background is dropped so only the spinner shows; it is not restored in
-                // Finish.
+                // The background is dropped so only the spinner shows; Finish restores it.
                 btn.Background = null;
 
                 if (_progressBar == null)
@@ -213,6 +214,7 @@ namespace AldeVia.AndroidLibrary.GeoBase
                 {
                     btn.RemoveView(_progressBar);
                 }
+                btn.Background = btn.InitialBackground;
             }
         }
 

@@ -41,7 +41,7 @@ namespace AldeVia.AndroidLibrary.GeoBase
             float top = 0;
             // The Y offsets are summed up the parent chain until the scroll view is reached,
             // giving the view's top within it.
-            while (view != null && view.Parent != null && view.Id != ScrollView.Id)
+            while (view != null && view.Parent != null && view != ScrollView)
             {
                 top += view.GetY();
                 view = view.Parent as View;

@@ -36,6 +36,7 @@ namespace AldeVia.AndroidLibrary.GeoBase
         /// </summary>
         public void EnableTimerTextChangedEvent(TimeSpan timeSpan)
         {
+            _timer?.Dispose();
             _timer = new Timer(timeSpan.TotalMilliseconds);
             _timer.Elapsed += Timer_Elapsed;
             // Fires once per pause rather than repeatedly.
@@ -50,10 +51,24 @@ namespace AldeVia.AndroidLibrary.GeoBase
             TimerTextChanged?.Invoke(sender, e);
         }
 
+        /// <summary>
+        /// A detached view stops its countdown; attached again, it listens to its text again.
+        /// </summary>
         protected override void OnDetachedFromWindow()
         {
             TextChanged -= SearchEditText_TextChanged;
+            _timer?.Stop();
             base.OnDetachedFromWindow();
+        }
+
+        protected override void OnAttachedToWindow()
+        {
+            base.OnAttachedToWindow();
+            if (_timer != null)
+            {
+                TextChanged -= SearchEditText_TextChanged;
+                TextChanged += SearchEditText_TextChanged;
+            }
         }
 
         /// <summary>

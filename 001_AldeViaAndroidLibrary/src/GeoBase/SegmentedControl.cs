@@ -107,6 +107,7 @@ namespace AldeVia.AndroidLibrary.GeoBase
             _selectedIndex = attributes.GetInteger(Resource.Styleable.SegmentedControl_defaultSelection, -1);
             _selectedTextColor = attributes.GetColor(Resource.Styleable.SegmentedControl_selectedTextColor, 0);
             _notSelectedTextColor = attributes.GetColor(Resource.Styleable.SegmentedControl_notSelectedTextColor, 0);
+            attributes.Recycle();
 
             ChildViewAdded += SegmentedControl_ChildViewAdded;
             UpdateStyles();

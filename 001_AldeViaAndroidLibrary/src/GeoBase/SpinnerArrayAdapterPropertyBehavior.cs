@@ -16,6 +16,12 @@ namespace AldeVia.AndroidLibrary.GeoBase
         private Spinner _spinner;
         private int _itemResourceId;
         private int _textResourceId;
+        /// <summary>
+        /// The error written on each selected item until ClearErrors, and the item text's size
+        /// before it was first halved.
+        /// </summary>
+        private string _error;
+        private float? _textSize;
 
         public bool IsValid { get; set; } = true;
 
@@ -32,6 +38,7 @@ namespace AldeVia.AndroidLibrary.GeoBase
 
         public void ClearErrors()
         {
+            _spinner.ItemSelected -= Spinner_ItemSelected;
             IsValid = true;
         }
 
@@ -49,9 +56,10 @@ namespace AldeVia.AndroidLibrary.GeoBase
                 _spinner.SetSelection(0);
             }
 
-            // A new handler is added on every call and never removed, so repeated errors stack
-            // handlers that each rewrite the selected text.
-            _spinner.ItemSelected += (obj, e) => Spinner_ItemSelected(error);
+            // One handler rewrites the selected text with the latest error, until ClearErrors.
+            _error = error;
+            _spinner.ItemSelected -= Spinner_ItemSelected;
+            _spinner.ItemSelected += Spinner_ItemSelected;
 
             IsValid = string.IsNullOrEmpty(error);
             PropertiesContainer?.FocusProperty(this);
@@ -98,17 +106,18 @@ namespace AldeVia.AndroidLibrary.GeoBase
 
         /// <summary>
         /// Replaces the selected item's text with the error, drawn in red, right-aligned and at
-        /// half the current size.
+        /// half the item's size.
         /// </summary>
-        private void Spinner_ItemSelected(string error)
+        private void Spinner_ItemSelected(object sender, AdapterView.ItemSelectedEventArgs e)
         {
             if (_spinner.SelectedView != null)
             {
                 var selectedTxtView = _spinner.SelectedView.FindViewById<TextView>(_textResourceId);
-                selectedTxtView.Error = error;
-                selectedTxtView.Text = error + "  ";
+                _textSize ??= selectedTxtView.TextSize;
+                selectedTxtView.Error = _error;
+                selectedTxtView.Text = _error + "  ";
                 selectedTxtView.SetTextColor(Color.Red);
-                selectedTxtView.SetTextSize(global::Android.Util.ComplexUnitType.Px, selectedTxtView.TextSize*0.5f);
+                selectedTxtView.SetTextSize(global::Android.Util.ComplexUnitType.Px, _textSize.Value*0.5f);
                 selectedTxtView.TextAlignment = (TextAlignment.TextEnd);
             }
         }

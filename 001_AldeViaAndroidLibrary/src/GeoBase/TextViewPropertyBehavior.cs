@@ -22,6 +22,10 @@ namespace AldeVia.AndroidLibrary.GeoBase
         public IPropertiesContainer PropertiesContainer { get; set; }
         public bool IsValid { get; set; } = true;
         public bool IsDisabledByDefault { get; set; } = true;
+        /// <summary>
+        /// Whether the view was already disabled when the current loading started.
+        /// </summary>
+        private bool _disabledBeforeLoading;
 
         public TextViewPropertyBehavior(TextView view, TextViewDataType type = TextViewDataType.String)
         {
@@ -52,7 +56,7 @@ namespace AldeVia.AndroidLibrary.GeoBase
             Text = String, Code = String,
             TimeOfDay = DateTimeWithoutSeconds, Time = DateTimeWithoutSeconds, TimeStamp = DateTimeWithoutSeconds, DateTime = DateTimeWithoutSeconds,
             TimeSpan = TimeWithoutSeconds,
-            Integer = LongNullable, Decimal = LongNullable, Font = LongNullable, LongDash = LongNullable
+            Integer = LongNullable, Decimal = LongNullable, LongDash = LongNullable
         }
 
         /// <summary>
@@ -201,18 +205,18 @@ namespace AldeVia.AndroidLibrary.GeoBase
         }
 
         /// <summary>
-        /// Disables the view while loading unless it was disabled by default; the flag is then
-        /// recomputed so a view already disabled when loading starts stays disabled afterwards.
+        /// Disables the view while loading unless it was disabled by default; a view already
+        /// disabled when loading starts stays disabled afterwards.
         /// </summary>
         public void OnLoadingChanged(bool isLoading)
         {
             var wasEnabled = _view.Enabled;
-            if (!IsDisabledByDefault)
+            if (!IsDisabledByDefault && !_disabledBeforeLoading)
             {
                 _view.Enabled = !isLoading;
             }
 
-            IsDisabledByDefault = !wasEnabled && isLoading;
+            _disabledBeforeLoading = !wasEnabled && isLoading;
         }
 
         public void OnModelSaved(Guid id)

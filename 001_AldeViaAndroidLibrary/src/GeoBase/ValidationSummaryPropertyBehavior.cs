@@ -39,10 +39,10 @@ namespace AldeVia.AndroidLibrary.GeoBase
         public void DisplayError(string error)
         {
             _txtView.Text = error;
-            _txtView.Visibility = ViewStates.Visible;
+            _txtView.Visibility = string.IsNullOrEmpty(error) ? ViewStates.Gone : ViewStates.Visible;
 
             IsValid = string.IsNullOrEmpty(error);
-            PropertiesContainer?.FocusProperty(this);
+            if (!IsValid) PropertiesContainer?.FocusProperty(this);
         }
 
         public object Get()

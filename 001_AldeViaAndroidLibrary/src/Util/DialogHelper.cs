@@ -297,7 +297,7 @@ namespace AldeVia.AndroidLibrary.Util
 		/// </summary>
 		private void ShowSpinnerDialog(string title, string[] items, EventHandler<DialogClickEventArgs> ClickHandler, EventHandler closeHandler = null)
 		{
-			// The close handler is not attached to this dialog.
+			// The close handler runs only on cancel, not when an item is picked.
 			if (items.Any() && !Activity.IsFinishing)
 			{
 				Activity.RunOnUiThread(() =>
@@ -307,6 +307,7 @@ namespace AldeVia.AndroidLibrary.Util
 					messageBoxBuilder.SetItems(items, ClickHandler);
 
 					AlertDialog = messageBoxBuilder.Create();
+					if (closeHandler != null) AlertDialog.CancelEvent += closeHandler;
 
 					AlertDialog.Show();
 				});

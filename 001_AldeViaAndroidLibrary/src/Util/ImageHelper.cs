@@ -8,6 +8,7 @@ using Android.Database;
 using Android.Graphics;
 using Android.Media;
 using Android.OS;
+using Android.Preferences;
 using Android.Provider;
 using AndroidX.Core.Content;
 using AndroidX.Fragment.App;
@@ -55,6 +56,11 @@ namespace AldeVia.AndroidLibrary.Util
         private int _CAMERA_REQUEST_CODE = 5000;
         private int _GALLERY_REQUEST_CODE = 5001;
         private File _tempFile;
+        /// <summary>
+        /// The preference that keeps the camera's temp file, for a host recreated while the camera
+        /// app is open.
+        /// </summary>
+        private const string TempFileKey = "ImageHelper.TempFile";
 
         protected Context Context;
 
@@ -116,8 +122,9 @@ namespace AldeVia.AndroidLibrary.Util
         }
 
         /// <summary>
-        /// The temp file is created before launching so its path survives until HandleResponse;
-        /// only one camera request can be pending, since a new call overwrites _tempFile.
+        /// The temp file is created before launching and its path stored, so it survives until
+        /// HandleResponse, in this helper or in the one of a recreated host; only one camera
+        /// request can be pending, since a new call overwrites _tempFile.
         /// </summary>
         private Intent PrepareCameraIntent()
         {
@@ -125,6 +132,7 @@ namespace AldeVia.AndroidLibrary.Util
             _tempFile = CreateTempFile();
             if (_tempFile != null)
             {
+                PreferenceManager.GetDefaultSharedPreferences(Context).Edit().PutString(TempFileKey, _tempFile.AbsolutePath).Commit();
                 intent = new Intent(MediaStore.ActionImageCapture);
                 // With no camera app, the intent is returned without an output URI.
                 if (intent.ResolveActivity(Context.PackageManager) != null)
@@ -144,6 +152,8 @@ namespace AldeVia.AndroidLibrary.Util
         public bool HandleResponse(int requestCode, Result resultCode, Intent data)
         {
             bool handled = true;
+            if (requestCode == _CAMERA_REQUEST_CODE && _tempFile == null && PreferenceManager.GetDefaultSharedPreferences(Context).GetString(TempFileKey, null) is string tempFilePath)
+                _tempFile = new File(tempFilePath);
             if ((requestCode == _CAMERA_REQUEST_CODE && resultCode == Android.App.Result.Ok) ||
                 (requestCode == _GALLERY_REQUEST_CODE && resultCode == Android.App.Result.Ok))
             {
@@ -193,9 +203,9 @@ namespace AldeVia.AndroidLibrary.Util
                     }
                 }
             }
-            else if (requestCode == _CAMERA_REQUEST_CODE && resultCode == Android.App.Result.Canceled)
+            else if ((requestCode == _CAMERA_REQUEST_CODE || requestCode == _GALLERY_REQUEST_CODE) && resultCode == Android.App.Result.Canceled)
             {
-                if (_tempFile != null && _tempFile.Exists())
+                if (requestCode == _CAMERA_REQUEST_CODE && _tempFile != null && _tempFile.Exists())
                 {
                     _tempFile.Delete();
                 }

@@ -49,11 +49,13 @@ namespace AldeVia.AndroidLibrary.Util
 			if (cursor != null && cursor.MoveToFirst())
 			{
 				int id = cursor.GetInt(cursor.GetColumnIndex(MediaStore.MediaColumns.Id));
+				cursor.Close();
 				// Builds the content address from the row id under the external images path.
 				return Uri.WithAppendedPath(Uri.Parse("content://media/external/images/media"), "" + id);
 			}
 			else
 			{
+				cursor?.Close();
 				// A file that exists but is not indexed yet is added to the media store. A missing
 				// file gives null.
 				if (imageFile.Exists())

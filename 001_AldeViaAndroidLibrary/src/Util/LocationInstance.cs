@@ -86,6 +86,11 @@ namespace AldeVia.AndroidLibrary.Util
         private GoogleApiClient _googleApiClient;
 
         /// <summary>
+        /// Runs the delayed re-run of AcquireLocation; Stop removes what it still holds.
+        /// </summary>
+        private Handler _retryHandler;
+
+        /// <summary>
         /// Location request object.
         /// </summary>
         private LocationRequest _locationRequest;
@@ -184,14 +189,14 @@ namespace AldeVia.AndroidLibrary.Util
 
         /// <summary>
         /// Lets the settings and resolution prompts be shown again, up to two more times each, and
-        /// then checks the providers again right away.
+        /// then checks the providers again right away; with a provider on, a started flow goes on.
         /// </summary>
         public void ResetProviders()
         {
             _numTimesLocationSettingsRequested = 0;
             _numTimesResolutionRequested = 0;
 
-            CheckProviders();
+            if (CheckProviders() && _permissionGranted) AcquireLocation();
         }
 
 
@@ -279,6 +284,9 @@ namespace AldeVia.AndroidLibrary.Util
 
                 _googleApiClient.Disconnect();
             }
+
+            // A re-run still pending would connect again and request updates after this stop.
+            _retryHandler?.RemoveCallbacksAndMessages(null);
 
             // Clears the status so the next Start repeats the permission check, the settings check
             // and the update request. The prompt counters and _bestLocation are kept.
@@ -425,12 +433,15 @@ namespace AldeVia.AndroidLibrary.Util
                     {
                         if (_changeSettings)
                         {
+                            // The prompt's answer comes back through OnActivityResult, which runs
+                            // the flow again; without a prompt, ChangeLocationSettings runs it.
                             ChangeLocationSettings();
+                            return;
                         }
                         else
                         {
                             // Stops here when no provider is enabled. ProvidersChanged or
-                            // ResetProviders must later run the flow again.
+                            // ResetProviders runs the flow again once one is.
                             if (!CheckProviders()) return;
                         }
                     }
@@ -443,7 +454,8 @@ namespace AldeVia.AndroidLibrary.Util
                         // availability check. If updates could not be requested, it retries every
                         // second. The Handler is built on the calling thread, so that thread needs
                         // a Looper.
-                        new Handler().PostDelayed(() =>
+                        _retryHandler ??= new Handler();
+                        _retryHandler.PostDelayed(() =>
                         {
                             AcquireLocation();
                         }, 1000);
@@ -577,11 +589,12 @@ namespace AldeVia.AndroidLibrary.Util
         }
 
         /// <summary>
-        /// Invoked from the receiver to make sure the settings are still valid.
+        /// Invoked from the receiver to make sure the settings are still valid; with a provider on,
+        /// a started flow goes on.
         /// </summary>
 		public void ProvidersChanged()
         {
-            CheckProviders();
+            if (CheckProviders() && _permissionGranted) AcquireLocation();
         }
 
         /// <summary>

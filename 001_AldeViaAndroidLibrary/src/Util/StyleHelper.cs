@@ -23,7 +23,7 @@ namespace AldeVia.AndroidLibrary.Util
         /// Colours are cached per resource id for the life of the process, so a theme or
         /// configuration change does not refresh them.
         /// </summary>
-        static Dictionary<int, Color> _cachedColors = new Dictionary<int, Color>();
+        static System.Collections.Concurrent.ConcurrentDictionary<int, Color> _cachedColors = new System.Collections.Concurrent.ConcurrentDictionary<int, Color>();
         static object _lockObject = new object();
 
         /// <summary>
@@ -247,14 +247,14 @@ namespace AldeVia.AndroidLibrary.Util
                         int color = ContextCompat.GetColor(context, colorResourceId);
 
                         Color androidColor = new Color(color);
-                        _cachedColors.Add(colorResourceId, androidColor);
+                        _cachedColors.TryAdd(colorResourceId, androidColor);
 
                         return androidColor;
                     }
                 }
             }
 
-            // This read is not locked and can run while another thread is adding an entry.
+            // This read is not locked; the concurrent dictionary allows it while another thread adds an entry.
             return _cachedColors[colorResourceId];
         }
     }

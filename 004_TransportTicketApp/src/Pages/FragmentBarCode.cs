@@ -21,6 +21,10 @@ namespace TransportTicketApp.Pages
    {
       SurfaceView _surfaceView;
       CameraSource _cameraSource;
+      /// <summary>
+      /// Set by the first barcode read; the frames that follow until the screen has gone are let go.
+      /// </summary>
+      bool _barCodeReceived;
 
       public override bool RequiresConfirmButton => false;
 
@@ -33,9 +37,9 @@ namespace TransportTicketApp.Pages
          {
             if (permissions.Any(m => m == Android.Manifest.Permission.Camera))
             {
-               // Leaving the screen when camera access is refused avoids showing a blank preview
-               // with no way to scan.
-               if (grantResults.Any(m => m == Android.Content.PM.Permission.Granted))
+               // Leaving the screen when a permission is refused avoids showing a blank preview
+               // with no way to scan, and asking again without end.
+               if (grantResults.All(m => m == Android.Content.PM.Permission.Granted))
                {
                   StartCamera();
                }
@@ -68,9 +72,11 @@ namespace TransportTicketApp.Pages
 
       public void ReceiveDetections(Detector.Detections detections)
       {
-         // Only the first detected barcode is used; any others in the same frame are ignored.
-         if (detections.DetectedItems.Size() > 0)
+         // Only the first detected barcode is used; any others in the same frame, or in later
+         // frames, are ignored.
+         if (!_barCodeReceived && detections.DetectedItems.Size() > 0)
          {
+            _barCodeReceived = true;
             var barcode = (Barcode)detections.DetectedItems.ValueAt(0);
             var rawValue = barcode.RawValue;
             if (Activity is IBarCodeCallback t)
@@ -84,6 +90,13 @@ namespace TransportTicketApp.Pages
 
       public void Release()
       {
+      }
+
+      public override void OnDestroyView()
+      {
+         // Releasing the camera source also releases its barcode detector; OnCreateView builds new ones.
+         _cameraSource?.Release();
+         base.OnDestroyView();
       }
 
       public void SurfaceChanged(ISurfaceHolder holder, [GeneratedEnum] Format format, int width, int height)

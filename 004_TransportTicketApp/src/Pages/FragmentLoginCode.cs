@@ -25,7 +25,7 @@ namespace TransportTicketApp.Pages
             // is pushed into the model there.
             LoginCode = loginCode;
         }
-        // the login code shown when the fragment resumes
+        // the login code shown when the fragment first resumes
         public string LoginCode { get; set; }
         // gets the editpropertyinfo from the controls
         public EditPropertyInfo<UidLoginVm> EditPropertyInfo { get; set; }
@@ -55,8 +55,10 @@ namespace TransportTicketApp.Pages
         {
             base.OnResume();
 
-            // sets the edit property info
-            EditPropertyInfo?.SetModel(new UidLoginVm() { LoginCode = LoginCode });
+            // sets the edit property info once, so a later resume keeps what the user typed
+            if (EditPropertyInfo == null || LoginCode == null) return;
+            EditPropertyInfo.SetModel(new UidLoginVm() { LoginCode = LoginCode });
+            LoginCode = null;
         }
 
 

@@ -63,7 +63,7 @@ namespace TransportTicketApp.Pages
                 {
                     { // Two way binding for Counter
                         m => m.Counter,
-                        new TextViewPropertyBehavior(_txtCounter, UserType == TransportTicketUserType.Driver ? TextViewPropertyBehavior.TextViewDataType.Font : TextViewPropertyBehavior.TextViewDataType.LongDash)
+                        new TextViewPropertyBehavior(_txtCounter, UserType == TransportTicketUserType.Driver ? TextViewPropertyBehavior.TextViewDataType.Integer : TextViewPropertyBehavior.TextViewDataType.LongDash)
                     },
                     { // Two way binding for Remark
                         m => m.Remark,

@@ -81,6 +81,8 @@ namespace Android.Content
             public int GetColumnIndex(string columnName) => Array.IndexOf(_columns, columnName);
 
             public int GetInt(int columnIndex) => int.Parse(_rows[_position][_columns[columnIndex] == Provider.MediaStore.MediaColumns.Id ? 0 : 1]);
+
+            public void Close() => _rows.Clear();
         }
     }
 }
@@ -92,6 +94,7 @@ namespace Android.Database
         bool MoveToFirst();
         int GetColumnIndex(string columnName);
         int GetInt(int columnIndex);
+        void Close();
     }
 }
 

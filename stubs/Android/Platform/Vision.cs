@@ -61,6 +61,9 @@ namespace Android.Gms.Vision
                 Running.Remove(this);
         }
 
+        /// <summary>Stops the camera; it and its detector are not used again.</summary>
+        public void Release() => Stop();
+
         internal static void StopAll()
         {
             lock (Running)

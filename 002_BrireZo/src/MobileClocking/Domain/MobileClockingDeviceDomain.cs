@@ -255,6 +255,7 @@ namespace MobileClocking.Domain
             if (AccessContext.UserId == null)
             {
                 callback(null);
+                return;
             }
 
             try
@@ -293,6 +294,7 @@ namespace MobileClocking.Domain
             if (AccessContext.UserId == null)
             {
                 callback(null);
+                return;
             }
 
             try
@@ -337,6 +339,7 @@ namespace MobileClocking.Domain
             if (AccessContext.UserId == null)
             {
                 resultCallback(usergroupId, null);
+                return;
             }
 
             try
@@ -380,6 +383,7 @@ namespace MobileClocking.Domain
             if (AccessContext.UserId == null)
             {
                 resultCallback(null);
+                return;
             }
 
             try
@@ -419,6 +423,7 @@ namespace MobileClocking.Domain
             if (AccessContext.UserId == null)
             {
                 resultCallback(null);
+                return;
             }
 
             try
@@ -459,6 +464,7 @@ namespace MobileClocking.Domain
             if (AccessContext.UserId == null)
             {
                 resultCallback(null);
+                return;
             }
 
             try
@@ -498,6 +504,7 @@ namespace MobileClocking.Domain
             if (AccessContext.UserId == null)
             {
                 resultCallback(null);
+                return;
             }
 
             try
@@ -513,6 +520,12 @@ namespace MobileClocking.Domain
                 Console.WriteLine("API: {0} - MobileClockingMenuDomain.GetUserGroups", DateTime.Now.ToString("hh:mm:ss"));
                 client.ExecuteAsync<PagedList<UserGroup>>(request, (response, requestResponse) =>
                 {
+                    if (response.StatusCode == 0)
+                    {
+                        AccessContext.NoConnectionHandler();
+                        return;
+                    }
+
                     if (response.StatusCode == HttpStatusCode.OK)
                     {
                         resultCallback(response.Data);
@@ -533,6 +546,7 @@ namespace MobileClocking.Domain
             if (AccessContext.UserId == null)
             {
                 resultCallback(null);
+                return;
             }
 
             try
@@ -545,6 +559,12 @@ namespace MobileClocking.Domain
                 Console.WriteLine("API: {0} - MobileClockingMenuDomain.GetUserGroups", DateTime.Now.ToString("hh:mm:ss"));
                 client.ExecuteAsync<List<ResourceGroup>>(request, (response, requestResponse) =>
                 {
+                    if (response.StatusCode == 0)
+                    {
+                        AccessContext.NoConnectionHandler();
+                        return;
+                    }
+
                     if (response.StatusCode == HttpStatusCode.OK)
                     {
                         resultCallback(response.Data);
@@ -602,6 +622,7 @@ namespace MobileClocking.Domain
 		    if (AccessContext.UserId == null)
 		    {
 		        resultCallback(null);
+		        return;
 		    }
 
 		    try {
@@ -649,6 +670,7 @@ namespace MobileClocking.Domain
             if (AccessContext.UserId == null)
             {
                 resultCallback(false);
+                return;
             }
 
             try
@@ -699,6 +721,7 @@ namespace MobileClocking.Domain
 			if (AccessContext.UserId == null)
 			{
 				resultCallback (false);
+				return;
 			}
 
 			try {
@@ -740,6 +763,7 @@ namespace MobileClocking.Domain
 			if (AccessContext.UserId == null)
 			{
 				resultCallback (null);
+				return;
 			}
 
 			try {
@@ -782,6 +806,7 @@ namespace MobileClocking.Domain
 			if (AccessContext.UserId == null)
 			{
 				resultCallback (null);
+				return;
 			}
 
 			try {
@@ -817,6 +842,7 @@ namespace MobileClocking.Domain
 			if(AccessContext.UserId == null)
 			{
 				resultCallback (null);
+				return;
 			}
 
 			try {
@@ -851,6 +877,7 @@ namespace MobileClocking.Domain
 			if(AccessContext.UserId == null)
 			{
 				resultCallback (null);
+				return;
 			}
 
 			try {
@@ -981,6 +1008,7 @@ namespace MobileClocking.Domain
 		{
 		    if (AccessContext.UserId == null) {
 		        resultCallback(null);
+		        return;
 		    }
 
             try
@@ -1087,9 +1115,10 @@ namespace MobileClocking.Domain
                 var request = new RestRequest(url, Method.PUT);
                 request.AddHeader("Accept", "application/json");
                 request.RequestFormat = DataFormat.Json;
-                // Clear removes every parameter already on the request, so the pre-serialized JSON
-                // becomes the one raw body parameter. Anything added before this line is dropped.
-                request.Parameters.Clear();
+                // Clearing removes every parameter already on the request but the query, which
+                // RestSharp keeps as parameters, so the pre-serialized JSON becomes the one raw body
+                // parameter. Anything else added before this line is dropped.
+                request.Parameters.RemoveAll(p => p.Type != ParameterType.QueryString);
                 // With ParameterType.RequestBody the first argument is used as the content type,
                 // and the string is sent unchanged.
                 request.AddParameter("application/json", jsonObject, ParameterType.RequestBody);
@@ -1185,8 +1214,9 @@ namespace MobileClocking.Domain
                 var request = new RestRequest(url, Method.DELETE);
                 request.AddHeader("Accept", "application/json");
                 request.RequestFormat = DataFormat.Json;
-                // A DELETE has no body. Clearing leaves only the query-string id in the URL.
-                request.Parameters.Clear();
+                // A DELETE has no body. Clearing leaves only the query-string id, which RestSharp
+                // keeps as a parameter.
+                request.Parameters.RemoveAll(p => p.Type != ParameterType.QueryString);
 
                 client.ExecuteAsync<bool>(request, (response, requestResponse) =>
                 {

@@ -28,6 +28,7 @@ namespace Android.App
     [Flags]
     public enum PendingIntentFlags
     {
+        Mutable = 33554432,
     }
 
     [AttributeUsage(AttributeTargets.Class)]

@@ -37,17 +37,20 @@ namespace Android.OS
         {
         }
 
-        public bool Post(Action action)
-        {
-            Device.Device.Post(action);
-            return true;
-        }
+        public bool Post(Action action) => PostDelayed(action, 0);
+
+        /// <summary>Messages posted through this handler run only while RemoveCallbacksAndMessages has not been called since.</summary>
+        int _generation;
 
         public bool PostDelayed(Action action, long delayMillis)
         {
-            Device.Device.PostDelayed(action, delayMillis);
+            var generation = _generation;
+            Device.Device.PostDelayed(() => { if (generation == _generation) action(); }, delayMillis);
             return true;
         }
+
+        /// <summary>With a null token, drops every message of this handler still waiting.</summary>
+        public void RemoveCallbacksAndMessages(Java.Lang.Object token) => _generation++;
     }
 
     public enum BuildVersionCodes

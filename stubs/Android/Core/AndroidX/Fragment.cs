@@ -90,11 +90,15 @@ namespace AndroidX.Fragment.App
 
         public virtual void OnAttach(Context context) { }
 
+        public virtual void OnDetach() { }
+
         public virtual void OnCreate(Bundle savedInstanceState) { }
 
         public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
 
         public virtual void OnResume() { }
+
+        public virtual void OnDestroyView() { }
 
         public virtual void OnActivityResult(int requestCode, int resultCode, Intent data) { }
 
@@ -143,12 +147,14 @@ namespace AndroidX.Fragment.App
                     break;
                 case 2:
                     State = 1;
+                    OnDestroyView();
                     View?.SaveHierarchyState(_savedViewState = new System.Collections.Generic.Dictionary<int, object>());
                     (View?.Parent as ViewGroup)?.RemoveView(View);
                     View = null;
                     break;
                 case 1:
                     State = 0;
+                    OnDetach();
                     Activity = null;
                     break;
             }

@@ -94,9 +94,11 @@ namespace Android.Views
         public void Invalidate() { }
         protected virtual void OnDraw(Canvas canvas) { }
         protected virtual void OnDetachedFromWindow() { }
+        protected virtual void OnAttachedToWindow() { }
         protected virtual void OnMeasure(int widthMeasureSpec, int heightMeasureSpec) { }
         protected void SetMeasuredDimension(int measuredWidth, int measuredHeight) { Width = measuredWidth; Height = measuredHeight; }
         internal void DetachedFromWindow() { OnDetachedFromWindow(); if (this is ViewGroup g) foreach (var c in g.Children) c.DetachedFromWindow(); }
+        internal void AttachedToWindow() { OnAttachedToWindow(); if (this is ViewGroup g) foreach (var c in g.Children) c.AttachedToWindow(); }
 
         public static View Inflate(Context context, int resource, ViewGroup root) => LayoutInflater.From(context).Inflate(resource, root);
 

@@ -29,6 +29,7 @@ namespace Android.Views
             child.LayoutParameters ??= new LayoutParams(LayoutParams.WrapContent, LayoutParams.WrapContent);
             Children.Insert(index < 0 ? Children.Count : index, child);
             child.Parent = this;
+            child.AttachedToWindow();
             ChildViewAdded?.Invoke(this, new ChildViewAddedEventArgs(child));
         }
 

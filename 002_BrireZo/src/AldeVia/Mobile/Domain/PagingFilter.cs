@@ -166,6 +166,7 @@ namespace AldeVia.Mobile.Domain
             PageSize = filter.PageSize;
             SearchString = filter.SearchString;
             SortAscending = filter.SortAscending;
+            SortString = filter.SortString;
             TotalCount = filter.TotalCount;
         }
     }

@@ -105,7 +105,7 @@ namespace BrireZo.Mobile.Domain
         public static void Dispose()
         {
             _authenticationCaller = null;
-            _metaData = null;
+            lock (_lock) _metaData = null;
         }
 
         public static ILogger Logger { get; set; }
@@ -161,7 +161,7 @@ namespace BrireZo.Mobile.Domain
 
         public static void ReAuthenticated()
         {
-            PrivilegesChanged();
+            PrivilegesChanged?.Invoke();
         }
 
         public static void AuthenticateRequest(RestRequest request)
@@ -207,13 +207,16 @@ namespace BrireZo.Mobile.Domain
 
         public static object GetMetaData(string key)
         {
-            if (_metaData != null && _metaData.ContainsKey(key))
+            lock (_lock)
             {
-                return _metaData[key];
-            }
-            else
-            {
-                return null;
+                if (_metaData != null && _metaData.ContainsKey(key))
+                {
+                    return _metaData[key];
+                }
+                else
+                {
+                    return null;
+                }
             }
         }
 

@@ -90,11 +90,11 @@ namespace BrireZo.Mobile.Domain
         #region AssetById/By Search
 
         /// <summary>
-        /// The search value is not URL-encoded, so characters such as &amp; or # change the query.
+        /// The search value is URL-encoded, so characters such as &amp; or # stay part of it.
         /// </summary>
         public static void FindByTagValueOrProperty(string value, Action<List<Asset>, bool> callback)
         {
-            var url = $"api/assetmanagement/v1/asset/find?searchString={value}";
+            var url = $"api/assetmanagement/v1/asset/find?searchString={Uri.EscapeDataString(value)}";
 
             var actionId = Retry.Reserve();
             try
@@ -111,8 +111,9 @@ namespace BrireZo.Mobile.Domain
                         request.AddHeader ( "Accept", "application/json" );
                         request.RequestFormat = DataFormat.Json;
                         // Clearing the parameters drops the Accept header that was just added, so
-                        // the request format alone is left.
-                        request.Parameters.Clear();
+                        // the request format alone is left, besides the query that RestSharp keeps
+                        // as parameters.
+                        request.Parameters.RemoveAll(p => p.Type != ParameterType.QueryString);
 
                         client.ExecuteAsync<List<Asset>>(request, (response, requestResponse) =>
                         {
@@ -141,7 +142,7 @@ namespace BrireZo.Mobile.Domain
 
         public static void FindByScannedTagValue(string value, Action<List<Asset>, bool> callback)
         {
-            var url = $"api/assetmanagement/v1/asset/findscanned?searchString={value}";
+            var url = $"api/assetmanagement/v1/asset/findscanned?searchString={Uri.EscapeDataString(value)}";
 
             var actionId = Retry.Reserve();
             try
@@ -157,7 +158,7 @@ namespace BrireZo.Mobile.Domain
                         var request = new RestRequest(url, Method.GET);
                         request.AddHeader ( "Accept", "application/json" );
                         request.RequestFormat = DataFormat.Json;
-                        request.Parameters.Clear();
+                        request.Parameters.RemoveAll(p => p.Type != ParameterType.QueryString);
 
                         client.ExecuteAsync<List<Asset>>(request, (response, requestResponse) =>
                         {

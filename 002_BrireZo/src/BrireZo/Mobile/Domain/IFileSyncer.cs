@@ -36,8 +36,6 @@ namespace BrireZo.Mobile.Domain
 
         private IFileSyncerDelegate _delegate;
         private static FileSyncer _instance;
-        private System.Threading.Timer _progressTimer;
-        private int _progressTimeout;
 
         public static FileSyncer Instance
         {
@@ -110,39 +108,40 @@ namespace BrireZo.Mobile.Domain
         }
 
         /// <summary>
-        /// Polls every 2 seconds for up to 30 ticks, which is about 60 seconds. The single timer is
-        /// shared, so a second upload restarts it with the first listener and document still
-        /// captured.
+        /// Polls every 2 seconds for up to 30 ticks, which is about 60 seconds. Each upload has its
+        /// own timer, so each listener hears of its own document. A check that fails counts as not
+        /// processed yet.
         /// </summary>
         private void CheckProgress<T>(T resultDocument, IUploadListener<T> listener) where T : Document
         {
-            _progressTimeout = 30;
+            var progressTimeout = 30;
             Log("Start checking progress");
 
-            if (_progressTimer == null)
+            System.Threading.Timer progressTimer = null;
+            progressTimer = new System.Threading.Timer(async state =>
             {
-                _progressTimer = new System.Threading.Timer(async state =>
+                progressTimeout--;
+
+                bool processed = false;
+                try
                 {
-                    _progressTimeout--;
+                    processed = await _delegate.IsProcessed<T>(resultDocument);
+                }
+                catch (Exception e)
+                {
+                    AccessContext.Logger.LogException(e);
+                }
 
-                    bool processed = await _delegate.IsProcessed<T>(resultDocument);
+                Log($"Processed:{processed}");
 
-                    Log($"Processed:{processed}");
-
-                    if (processed || _progressTimeout <= 0)
-                    {
-                        // Stops the timer without disposing it, so the next upload can restart it.
-                        _progressTimer.Change(-1, -1);
-                        var t = processed ? "File was processed." : "Process timed out (took >60s)";
-                        Log(t);
-                        listener.UploadCompleted(processed ? resultDocument : default(T));
-                    }
-                }, null, TimeSpan.FromSeconds(2), TimeSpan.FromSeconds(2));
-            }
-            else
-            {
-                _progressTimer.Change(TimeSpan.FromSeconds(2), TimeSpan.FromSeconds(2));
-            }
+                if (processed || progressTimeout <= 0)
+                {
+                    progressTimer.Dispose();
+                    var t = processed ? "File was processed." : "Process timed out (took >60s)";
+                    Log(t);
+                    listener.UploadCompleted(processed ? resultDocument : default(T));
+                }
+            }, null, TimeSpan.FromSeconds(2), TimeSpan.FromSeconds(2));
         }
 
         private async Task<Dictionary<UploadRequest, bool>> TryUploadFiles(List<UploadRequest> files)
@@ -206,8 +205,8 @@ namespace BrireZo.Mobile.Domain
 
                 Log("Confirm completed " + (res != null ? "successfully" : "with failure"));
 
-                // The files are removed even when the confirm returns null.
-                RemoveRequest(uploadRequest);
+                // The files stay for a later retry when the confirm returns null.
+                if (res != null) RemoveRequest(uploadRequest);
 
                 return res;
             }

@@ -56,9 +56,7 @@ namespace BrireZo.Mobile.Domain
                                     if (response.StatusCode == System.Net.HttpStatusCode.OK)
                                     {
                                         var data = response.Data;
-                                        // Unlike the other calls here, this one never calls
-                                        // Retry.ActionFinished, so its reservation stays in the
-                                        // retry list.
+                                        Retry.ActionFinished(actionId);
                                         resultCallback(data);
                                     }
                                     else

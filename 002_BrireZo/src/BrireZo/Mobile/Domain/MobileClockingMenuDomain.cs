@@ -12,11 +12,11 @@ namespace BrireZo.Mobile.Domain
 	{
 		public static void GetById(Action<MenuFolder> resultCallback, Guid id)
 		{
-			// This does not return, so the request still runs after the null callback and the
-			// callback may fire twice.
+			// With no user, the callback gets null and no request is sent.
 			if (AccessContext.UserId == null)
 			{
 				resultCallback(null);
+				return;
 			}
 
 			try

@@ -18,8 +18,7 @@ namespace BrireZo.Mobile.Domain
     {
         /// <summary>
         /// Maps the first member name of each result to its message. Results with no member names
-        /// or no message are skipped. A second message for the same member name throws, because
-        /// Dictionary.Add rejects duplicate keys.
+        /// or no message are skipped. Of two messages for the same member name, the first is kept.
         /// </summary>
         public static Dictionary<string, string> FlattenErrors(this IEnumerable<ValidationResultInfo> validationResults)
         {
@@ -29,7 +28,7 @@ namespace BrireZo.Mobile.Domain
                 validationResults.Where(
                     x => x.SourceMemberNames.Any() && !string.IsNullOrEmpty(x.Message)))
             {
-                result.Add(validationResult.SourceMemberNames.First(), validationResult.Message);
+                result.TryAdd(validationResult.SourceMemberNames.First(), validationResult.Message);
             }
             return result;
         }

@@ -22,7 +22,7 @@ namespace BrireZo.Mobile.Domain
 
     /// <summary>
     /// Static registry of pending calls. Each call keeps its id until it finishes, so a failed call
-    /// can be run once more.
+    /// can be run once more. The list is locked, as calls finish on the threads of their answers.
     /// </summary>
     public class Retry
     {
@@ -37,20 +37,24 @@ namespace BrireZo.Mobile.Domain
             // Ids continue from the last entry in the list. Once the list is empty, they start
             // again at 1.
             int id = 1;
-            if(_actions.Count > 0)
+            lock (_actions)
             {
-                // For example, if the last entry has id 7, the next id is 8, even when earlier
-                // entries were removed.
-                id = _actions[_actions.Count - 1].Id + 1;
+                if(_actions.Count > 0)
+                {
+                    // For example, if the last entry has id 7, the next id is 8, even when earlier
+                    // entries were removed.
+                    id = _actions[_actions.Count - 1].Id + 1;
+                }
+                _actions.Add(new RetryAction { Id = id });
             }
-            _actions.Add(new RetryAction { Id = id });
 
             return id;
         }
 
         public static void StartAction(Action action, int actionId)
         {
-            var retryAction = _actions.FirstOrDefault(a => a.Id == actionId);
+            RetryAction retryAction;
+            lock (_actions) retryAction = _actions.FirstOrDefault(a => a.Id == actionId);
             if (retryAction != null)
             {
                 retryAction.Action = action;
@@ -64,10 +68,13 @@ namespace BrireZo.Mobile.Domain
 
         public static void ActionFinished(int actionId)
         {
-            var retryAction = _actions.FirstOrDefault(a => a.Id == actionId);
-            if (retryAction != null)
+            lock (_actions)
             {
-                _actions.Remove(retryAction);
+                var retryAction = _actions.FirstOrDefault(a => a.Id == actionId);
+                if (retryAction != null)
+                {
+                    _actions.Remove(retryAction);
+                }
             }
         }
 
@@ -77,7 +84,8 @@ namespace BrireZo.Mobile.Domain
         /// </summary>
         public static bool ExecuteAction(int actionId)
         {
-            var retryAction = _actions.FirstOrDefault(a => a.Id == actionId);
+            RetryAction retryAction;
+            lock (_actions) retryAction = _actions.FirstOrDefault(a => a.Id == actionId);
             if (retryAction == null)
             {
                 throw new ArgumentNullException("action");

@@ -54,7 +54,7 @@ namespace BrireZo.Mobile.Domain
                                                 if (response.StatusCode == System.Net.HttpStatusCode.OK)
                                                 {
                                                     Retry.ActionFinished(actionId);
-                                                    var vehicle = response.Data.FirstOrDefault();
+                                                    var vehicle = response.Data?.FirstOrDefault();
                                                     // Report is filled from LastLocation only when both
                                                     // exist. Otherwise it keeps its deserialized value.
                                                     if (vehicle != null && vehicle.LastLocation != null)

@@ -4,6 +4,7 @@ namespace BrireZo.Mobile.Domain.V3
     using RestSharp;
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using System.Linq;
     using System.Net;
     using System.Web;
@@ -40,7 +41,7 @@ namespace BrireZo.Mobile.Domain.V3
                         // A vehicle with no LastPosition still yields a report, with null
                         // coordinates, false flags and an empty temperature list, so every
                         // permitted vehicle appears once.
-                        var result = response.Data.Select(v => new TrackingReport
+                        var result = response.Data?.Select(v => new TrackingReport
                         {
                             Vehicle = new Vehicle { Id = v.Id, Name = v.Name },
                             Latitude = v.LastPosition == null ? null : v.LastPosition.Latitude,
@@ -58,7 +59,7 @@ namespace BrireZo.Mobile.Domain.V3
 
                         // ToList forces the lazy Select here, so mapping errors surface inside
                         // this callback rather than in the consumer.
-                        resultCallback(result.ToList());
+                        resultCallback(result?.ToList());
                     }
                     else
                     {
@@ -97,7 +98,7 @@ namespace BrireZo.Mobile.Domain.V3
                 {
                     if (response.StatusCode == HttpStatusCode.OK)
                     {
-                        var result = response.Data.Select(v => new TrackingReport
+                        var result = response.Data?.Select(v => new TrackingReport
                         {
                             Vehicle = new Vehicle { Id = v.Id, Name = v.Name },
                             Latitude = v.LastPosition == null ? null : v.LastPosition.Latitude,
@@ -112,7 +113,7 @@ namespace BrireZo.Mobile.Domain.V3
                             InputAcc = v.LastPosition == null || !(v.LastPosition.InputAcc.HasValue) ? false : v.LastPosition.InputAcc.Value
                         });
 
-                        resultCallback(result.ToList());
+                        resultCallback(result?.ToList());
                     }
                     else
                     {
@@ -144,7 +145,7 @@ namespace BrireZo.Mobile.Domain.V3
                 // converted to UTC; at UTC+2, 2020-05-10 becomes 2020-05-09 22:00:00 to 2020-05-10
                 // 22:00:00. The values are URL-encoded because the format contains a space and
                 // colons.
-                var request = new RestRequest(string.Format(parameterUrl, vehicle.Id, HttpUtility.UrlEncode(date.Date.ToUniversalTime().ToString("yyyy-MM-dd HH:mm:ss")), HttpUtility.UrlEncode(date.Date.AddDays(1).ToUniversalTime().ToString("yyyy-MM-dd HH:mm:ss"))), Method.GET);
+                var request = new RestRequest(string.Format(parameterUrl, vehicle.Id, HttpUtility.UrlEncode(date.Date.ToUniversalTime().ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture)), HttpUtility.UrlEncode(date.Date.AddDays(1).ToUniversalTime().ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture))), Method.GET);
 
                 client.AddHandler("application/json", NServiceKitDeserializer.Instance);
 
@@ -156,7 +157,7 @@ namespace BrireZo.Mobile.Domain.V3
                     {
                         // Every report points back to the vehicle instance passed in, not to a
                         // copy built from the response.
-                        var result = response.Data.Select(l => new TrackingReport
+                        var result = response.Data?.Select(l => new TrackingReport
                         {
                             Vehicle = vehicle,
                             Latitude = l.Latitude,
@@ -176,7 +177,7 @@ namespace BrireZo.Mobile.Domain.V3
 
                         });
 
-                        resultCallback(result.ToList());
+                        resultCallback(result?.ToList());
                     }
                     else
                     {
