@@ -196,7 +196,7 @@ namespace AldeVia.AndroidLibrary.Util
             _numTimesLocationSettingsRequested = 0;
             _numTimesResolutionRequested = 0;
 
-            if (CheckProviders() && _permissionGranted) AcquireLocation();
+            ProvidersChanged();
         }
 
 
