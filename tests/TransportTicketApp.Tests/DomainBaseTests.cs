@@ -55,7 +55,7 @@ namespace TransportTicketApp.Tests
         public void Bad_request_hands_the_validation_result_to_fail_for_post_and_get()
         {
             _server.Status = HttpStatusCode.BadRequest;
-            _server.Body = "{\"ValidationResult\":[{\"Message\":\"Unknown code\",\"SourceMemberNames\":[\"LoginCode\"]}]}";
+            _server.Body = "{\"ValidationResult\":[{\"Message\":\"Unknown code\",\"SourceMemberNames\":[\"LoginCode\"]},{\"Message\":\"Too short\",\"SourceMemberNames\":[\"LoginCode\"]}]}";
             var post = new TaskCompletionSource<ODataResult<TransportTicketUser>>();
             var get = new TaskCompletionSource<ODataResult<TransportTicket>>();
 
@@ -64,10 +64,36 @@ namespace TransportTicketApp.Tests
 
             foreach (var result in new[] { Wait(post).ValidationResult, Wait(get).ValidationResult })
             {
-                var info = Assert.Single(result);
-                Assert.Equal("Unknown code", info.Message);
-                Assert.Equal("LoginCode", info.SourceMemberNames.Single());
+                Assert.Equal(new[] { "Unknown code", "Too short" }, result.Select(r => r.Message));
+                Assert.Equal("LoginCode", result.First().SourceMemberNames.Single());
+                // Of two messages for one field, the first is kept.
+                Assert.Equal(new Dictionary<string, string> { ["LoginCode"] = "Unknown code" }, result.FlattenErrors());
             }
+        }
+
+        [Fact]
+        public void Calls_for_the_worker_answer_null_once_and_send_nothing_while_no_one_is_signed_in()
+        {
+            AccessContext.UserId = null;
+            var answers = new List<object>();
+
+            MobileClockingMenuDomain.GetById(folder => answers.Add(folder), Guid.NewGuid());
+            MobileClocking.Domain.MobileClockingDeviceDomain.GetConfirmationInfo(info => answers.Add(info), Guid.NewGuid(), null, new List<Guid>(), null, null);
+            MobileClocking.Domain.MobileClockingDeviceDomain.SaveClocking(saved => answers.Add(saved), new MobileClocking.Domain.MobileClockingContainer());
+
+            Thread.Sleep(1000);
+            Assert.Equal(new object[] { null, null, false }, answers);
+            Assert.Empty(_server.Requests);
+        }
+
+        [Fact]
+        public void Reauthentication_needs_no_listener_and_a_filter_takes_over_the_sort_column()
+        {
+            AccessContext.ReAuthenticated();
+
+            var filter = new AldeVia.Mobile.Domain.PagingFilter { SortString = "Name" };
+            filter.UpdateFilter(new AldeVia.Mobile.Domain.PagingFilter { SortString = "Distance", SortAscending = false });
+            Assert.Equal("Distance DESC", filter.SortColumn);
         }
 
         [Fact]

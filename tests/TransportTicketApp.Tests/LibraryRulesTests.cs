@@ -155,6 +155,15 @@ namespace TransportTicketApp.Tests
             Assert.Equal(("Sand", null), (shown.Text, shown.Error));
         }
 
+        [Fact]
+        public void SpinnerDialogTellsTheCallerOfACancel()
+        {
+            var closed = 0;
+            Ui(() => { new AldeVia.AndroidLibrary.Util.DialogHelper(Device.TopActivity).ShowSpinnerDialog(TransportTicketApp.Resource.String.app_name, new[] { "Sand", "Gravel" }, (s, e) => { }, (s, e) => closed++); return 0; });
+            _app.Do("back");
+            Assert.Equal(1, closed);
+        }
+
         private static LoadingButton SignInButton() =>
             LayoutInflater.From(Device.TopActivity).Inflate(TransportTicketApp.Resource.Layout.fragment_login_code, null)
                 .FindViewById<LoadingButton>(TransportTicketApp.Resource.Id.btnCheckLoginCode);
