@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Text;
 using System.Threading;
 using Android.Device;
 using Newtonsoft.Json.Linq;
@@ -112,6 +113,19 @@ namespace TransportTicketApp.Tests
             if (Screen.Contains("btnConfirmUserType"))
                 Do($"select ddlUserTypes {userType}", "tap btnConfirmUserType");
             return Wait("== HomeActivity");
+        }
+
+        /// <summary>A call to the replacement server as the user with that login code; an error status fails the test.</summary>
+        public JToken Api(string user, HttpMethod method, string path, object body = null)
+        {
+            using var http = new HttpClient { BaseAddress = new Uri(ApiUrl) };
+            var request = new HttpRequestMessage(method, path);
+            request.Headers.Add("Authentication-UId", user);
+            if (body != null)
+                request.Content = new StringContent(JObject.FromObject(body).ToString(), Encoding.UTF8, "application/json");
+            var answer = http.Send(request);
+            Assert.True(answer.IsSuccessStatusCode, path);
+            return JToken.Parse(answer.Content.ReadAsStringAsync().Result);
         }
 
         /// <summary>The line of the screen that shows the view with this id.</summary>

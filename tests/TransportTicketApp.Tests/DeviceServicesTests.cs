@@ -24,12 +24,8 @@ namespace TransportTicketApp.Tests
         }
 
         /// <summary>The server's open loads of the app's current ticket.</summary>
-        static JArray Loads(AppOnDevice app)
-        {
-            using var http = new HttpClient();
-            http.DefaultRequestHeaders.Add("Authentication-UId", "DRIVER1");
-            return JArray.Parse(http.GetStringAsync($"{app.ApiUrl}api/mobile/transportticketregistration/loads/{TransportTicketApplication.TransportTicket.Id}").Result);
-        }
+        static JArray Loads(AppOnDevice app) =>
+            (JArray)app.Api("DRIVER1", HttpMethod.Get, $"api/mobile/transportticketregistration/loads/{TransportTicketApplication.TransportTicket.Id}");
 
         [Fact]
         public void LocationServiceKeepsTheDevicePositionAndTheDialogStaysWhileLocationIsOff()

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Net.Http;
-using System.Text;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -142,31 +141,18 @@ namespace TransportTicketApp.Tests
             Assert.Contains("\"Start job\"", app.Wait("== HomeActivity"));
         }
 
-        /// <summary>A call to the server as DRIVER1.</summary>
-        private static JToken Api(AppOnDevice app, HttpMethod method, string path, object body = null)
-        {
-            using var http = new HttpClient { BaseAddress = new Uri(app.ApiUrl) };
-            var request = new HttpRequestMessage(method, path);
-            request.Headers.Add("Authentication-UId", "DRIVER1");
-            if (body != null)
-                request.Content = new StringContent(JObject.FromObject(body).ToString(), Encoding.UTF8, "application/json");
-            var answer = http.Send(request);
-            Assert.True(answer.IsSuccessStatusCode, path);
-            return JToken.Parse(answer.Content.ReadAsStringAsync().Result);
-        }
-
         /// <summary>Today's ticket of DRIVER1 at Noordveld as a driver (null when there is none).</summary>
         private static JToken Ticket(AppOnDevice app) =>
-            Api(app, HttpMethod.Get, $"api/mobile/transportticket?date={DateTime.Today:yyyy-MM-dd}&companyId={Noordveld}&userType=0");
+            app.Api("DRIVER1", HttpMethod.Get, $"api/mobile/transportticket?date={DateTime.Today:yyyy-MM-dd}&companyId={Noordveld}&userType=0");
 
-        private static JArray Loads(AppOnDevice app) => (JArray)Api(app, HttpMethod.Get, "api/mobile/transportticketregistration/loads/" + Ticket(app)["Id"]);
+        private static JArray Loads(AppOnDevice app) => (JArray)app.Api("DRIVER1", HttpMethod.Get, "api/mobile/transportticketregistration/loads/" + Ticket(app)["Id"]);
 
         /// <summary>Today's ticket with the given registrations (a load of 5.5 pieces, T-100 from WP009), through the server's API.</summary>
         private static void Registrations(AppOnDevice app, params string[] types)
         {
-            var ticket = Api(app, HttpMethod.Post, "api/mobile/transportticket", new { Date = DateTime.Today.ToString("yyyy-MM-dd'T'00:00:00"), TransportTicketCompanyId = Noordveld, TransportTicketUserType = 0 });
+            var ticket = app.Api("DRIVER1", HttpMethod.Post, "api/mobile/transportticket", new { Date = DateTime.Today.ToString("yyyy-MM-dd'T'00:00:00"), TransportTicketCompanyId = Noordveld, TransportTicketUserType = 0 });
             foreach (var type in types)
-                Api(app, HttpMethod.Put, "api/mobile/transportticketregistration/" + type,
+                app.Api("DRIVER1", HttpMethod.Put, "api/mobile/transportticketregistration/" + type,
                     new { TransportTicketId = ticket["Id"], TicketNumber = "T-100", WorkplaceNumber = "WP009", Freight = 12, Quantity = 5.5, QuantityType = 1 });
         }
     }

@@ -23,7 +23,7 @@ namespace TransportTicketApp.Tests
         public async Task EachUploadHearsOfItsOwnDocumentAndAFailedConfirmKeepsTheQueuedFiles()
         {
             AccessContext.Logger = new EmptyLogger();
-            _container.CreateIfNotExistsAsync().Wait();
+            await _container.CreateIfNotExistsAsync();
             FileSyncer.Instance.Initialize(this);
 
             _confirm = false;

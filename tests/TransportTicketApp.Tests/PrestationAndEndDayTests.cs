@@ -1,6 +1,5 @@
 using System;
 using System.Net.Http;
-using System.Text;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -132,34 +131,21 @@ namespace TransportTicketApp.Tests
             Assert.Equal(JTokenType.Null, start["Counter"].Type);
         }
 
-        /// <summary>A call to the server as the user with that login code.</summary>
-        private static JToken Api(AppOnDevice app, string user, HttpMethod method, string path, object body = null)
-        {
-            using var http = new HttpClient { BaseAddress = new Uri(app.ApiUrl) };
-            var request = new HttpRequestMessage(method, path);
-            request.Headers.Add("Authentication-UId", user);
-            if (body != null)
-                request.Content = new StringContent(JObject.FromObject(body).ToString(), Encoding.UTF8, "application/json");
-            var answer = http.Send(request);
-            Assert.True(answer.IsSuccessStatusCode, path);
-            return JToken.Parse(answer.Content.ReadAsStringAsync().Result);
-        }
-
         private static void Put(AppOnDevice app, string user, string type, object registration) =>
-            Api(app, user, HttpMethod.Put, "api/mobile/transportticketregistration/" + type, registration);
+            app.Api(user, HttpMethod.Put, "api/mobile/transportticketregistration/" + type, registration);
 
         /// <summary>Today's ticket of the user, with the day started, through the server's API; gives its id.</summary>
         private static string StartedDay(AppOnDevice app, string user, string company, int userType)
         {
-            var ticket = (string)Api(app, user, HttpMethod.Post, "api/mobile/transportticket", new { Date = DateTime.Today.ToString("s"), TransportTicketCompanyId = company, TransportTicketUserType = userType })["Id"];
+            var ticket = (string)app.Api(user, HttpMethod.Post, "api/mobile/transportticket", new { Date = DateTime.Today.ToString("s"), TransportTicketCompanyId = company, TransportTicketUserType = userType })["Id"];
             Put(app, user, "StartDay", new { TransportTicketId = ticket, TimeStamp = DateTime.Now.ToString("s") });
             return ticket;
         }
 
         private static JToken Ticket(AppOnDevice app, string user, string company, int userType) =>
-            Api(app, user, HttpMethod.Get, $"api/mobile/transportticket?date={DateTime.Today:yyyy-MM-dd}&companyId={company}&userType={userType}");
+            app.Api(user, HttpMethod.Get, $"api/mobile/transportticket?date={DateTime.Today:yyyy-MM-dd}&companyId={company}&userType={userType}");
 
         private static JArray StartPrestations(AppOnDevice app, string user, string ticket) =>
-            (JArray)Api(app, user, HttpMethod.Get, "api/mobile/transportticketregistration/startprestations/" + ticket);
+            (JArray)app.Api(user, HttpMethod.Get, "api/mobile/transportticketregistration/startprestations/" + ticket);
     }
 }

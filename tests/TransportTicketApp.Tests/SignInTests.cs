@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using System.Net.Http;
-using System.Text;
-using Newtonsoft.Json.Linq;
 using TransportTicketApp.Domain;
 using Xunit;
 
@@ -137,17 +135,9 @@ namespace TransportTicketApp.Tests
         /// <summary>Today's ticket of the user at Heathland Concrete, with the given registrations, through the server's API.</summary>
         private static void AddTicket(AppOnDevice app, string loginCode, params string[] registrations)
         {
-            using var http = new HttpClient { BaseAddress = new Uri(app.ApiUrl) };
-            http.DefaultRequestHeaders.Add("Authentication-UId", loginCode);
-            string Send(HttpMethod method, string path, object body)
-            {
-                var answer = http.Send(new HttpRequestMessage(method, path) { Content = new StringContent(JObject.FromObject(body).ToString(), Encoding.UTF8, "application/json") });
-                Assert.True(answer.IsSuccessStatusCode, path);
-                return answer.Content.ReadAsStringAsync().Result;
-            }
-            var ticket = JObject.Parse(Send(HttpMethod.Post, "api/mobile/transportticket", new { Date = DateTime.Today.ToString("yyyy-MM-dd'T'00:00:00"), TransportTicketCompanyId = Heathland, TransportTicketUserType = 1 }));
+            var ticket = app.Api(loginCode, HttpMethod.Post, "api/mobile/transportticket", new { Date = DateTime.Today.ToString("yyyy-MM-dd'T'00:00:00"), TransportTicketCompanyId = Heathland, TransportTicketUserType = 1 });
             foreach (var type in registrations)
-                Send(HttpMethod.Put, "api/mobile/transportticketregistration/" + type, new { TransportTicketId = ticket["Id"], PauseEnabled = true, Pause = "00:30:00" });
+                app.Api(loginCode, HttpMethod.Put, "api/mobile/transportticketregistration/" + type, new { TransportTicketId = ticket["Id"], PauseEnabled = true, Pause = "00:30:00" });
         }
     }
 }
