@@ -70,8 +70,8 @@ namespace AldeVia.AndroidLibrary.Adapters
             switch ((PagingViewType)viewType)
             {
                 case PagingViewType.Loading:
-                    var v2 = inflater.Inflate(Resource.Layout.item_loading, parent, false);
-                    vh = new LoadingViewHolder(v2, Options, inflater);
+                    var loadingView = inflater.Inflate(Resource.Layout.item_loading, parent, false);
+                    vh = new LoadingViewHolder(loadingView, Options, inflater);
                     break;
                 case PagingViewType.Item:
                 default:

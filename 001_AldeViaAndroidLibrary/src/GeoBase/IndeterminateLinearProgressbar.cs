@@ -78,12 +78,12 @@ namespace AldeVia.AndroidLibrary.GeoBase
                 // The bar starts off-screen to the left at low progress, which is why the
                 // animation runs to 100 plus the bar width.
                 int from = (int)(end - InnerBarWidthPercentage / 100.0 * Width);
-                int rdidus = (end - from);
+                int barWidth = (end - from);
 
                 Paint paintprogress = new Paint();
                 paintprogress.SetStyle(Paint.Style.Fill);
                 // A radius of half the bar width, mirrored, gives the bar a soft banded highlight.
-                paintprogress.SetShader(new RadialGradient(from, 0, rdidus / 2, ColorBackGround, ColorInnerBar, Shader.TileMode.Mirror));
+                paintprogress.SetShader(new RadialGradient(from, 0, barWidth / 2, ColorBackGround, ColorInnerBar, Shader.TileMode.Mirror));
 
                 canvas.DrawRect(new RectF(from, 0, end, Height), paintprogress);
             }

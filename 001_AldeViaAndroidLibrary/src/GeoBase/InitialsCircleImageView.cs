@@ -214,16 +214,16 @@ namespace AldeVia.AndroidLibrary.GeoBase
         {
             private InitialsCircleImageView _imageView;
 
-            public InitialsCirleTarget(InitialsCircleImageView frameLayout)
+            public InitialsCirleTarget(InitialsCircleImageView imageView)
             {
-                _imageView = frameLayout;
+                _imageView = imageView;
             }
 
             public override void OnResourceReady(Java.Lang.Object p0, Com.Bumptech.Glide.Request.Transition.ITransition p1)
             {
                 // This assumes the loaded resource is a BitmapDrawable; other drawable types fail
                 // the cast.
-                var bitmap = ((p0 as Drawable) as BitmapDrawable).Bitmap;
+                var bitmap = (p0 as BitmapDrawable).Bitmap;
 
                 var roundedImage = RoundedBitmapDrawableFactory.Create(_imageView.Context.Resources, bitmap);
 
