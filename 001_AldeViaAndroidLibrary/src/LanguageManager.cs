@@ -51,7 +51,7 @@ namespace AldeVia.AndroidLibrary
 
             // From API 24 a configuration context is returned; older versions update the resources
             // in place.
-            return (int)Build.VERSION.SdkInt >= (int)BuildVersionCodes.N
+            return Build.VERSION.SdkInt >= BuildVersionCodes.N
                 ? ChangeForApi24(context, locale)
                 : LanguageManager.ChangeForLegacy(context, locale);
         }

@@ -110,7 +110,7 @@ namespace AldeVia.AndroidLibrary.Code
 
                     // VibrationEffect exists only from API 26; older devices use the deprecated
                     // duration overload. Both vibrate for 500 ms.
-                    if ((int)Build.VERSION.SdkInt >= (int)BuildVersionCodes.O)
+                    if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
                     {
                         v.Vibrate(VibrationEffect.CreateOneShot(500, VibrationEffect.DefaultAmplitude));
                     }

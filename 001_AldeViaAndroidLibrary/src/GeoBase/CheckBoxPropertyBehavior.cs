@@ -56,8 +56,7 @@ namespace AldeVia.AndroidLibrary.GeoBase
             // Non-boolean values, including null, are ignored and leave the box unchanged.
             if (value is bool)
             {
-                var castedValue = (bool)value;
-                _checkBox.Checked = castedValue;
+                _checkBox.Checked = (bool)value;
             }
         }
 

@@ -49,7 +49,7 @@ namespace AldeVia.AndroidLibrary.GeoBase
 
         public void RunOnUiThread(System.Action action)
         {
-            (Activity as Activity)?.RunOnUiThread(action);
+            Activity?.RunOnUiThread(action);
         }
 
         public override void OnAttach(Context context)

@@ -58,7 +58,7 @@ namespace AldeVia.AndroidLibrary.GeoBase
 
         private void Init(Context context, IAttributeSet attrs)
         {
-            var view = LayoutInflater.From(context).Inflate(Resource.Layout.ItemWithLabel, this);
+            LayoutInflater.From(context).Inflate(Resource.Layout.ItemWithLabel, this);
 
             // Without attributes the child TextViews are never looked up, so setting Text or Label
             // afterwards would hit null fields.

@@ -83,7 +83,7 @@ namespace AldeVia.AndroidLibrary.Util
             float maxWidth = _imageOptions.MaxWidth;
 
             float ratioBitmap = (float) originalWidth / (float) originalHeight;
-            float ratioMax = (float) maxWidth / (float) maxHeight;
+            float ratioMax = maxWidth / maxHeight;
 
             // Smaller images keep scale 1; the method never enlarges.
             if (originalHeight > maxHeight || originalWidth > maxWidth)

@@ -25,8 +25,8 @@ namespace AldeVia.AndroidLibrary.Util
 			// and 4, so the sample size is 3.
 			if (height > reqHeight || width > reqWidth)
 			{
-				int heightRatio = (int)Math.Round((double)((float)height / (float)reqHeight));
-				int widthRatio = (int)Math.Round((double)((float)width / (float)reqWidth));
+				int heightRatio = (int)Math.Round((float)height / (float)reqHeight);
+				int widthRatio = (int)Math.Round((float)width / (float)reqWidth);
 
 				inSampleSize = heightRatio < widthRatio ? heightRatio : widthRatio;
 			}
@@ -76,7 +76,7 @@ namespace AldeVia.AndroidLibrary.Util
 			float density = context.Resources.DisplayMetrics.Density;
 			// Rounds to the nearest pixel. For example, 10 dp at density 2.625 gives 26.25, which
 			// rounds to 26.
-			return (int)Math.Round((double)(dp * density));
+			return (int)Math.Round(dp * density);
 		}
 	}
 }

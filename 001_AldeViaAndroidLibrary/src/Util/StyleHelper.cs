@@ -70,7 +70,7 @@ namespace AldeVia.AndroidLibrary.Util
                 {
                     Field field = picker.Class.GetDeclaredField("mSelectionDivider");
                     field.Accessible = true;
-                    ColorDrawable colorDrawable = new ColorDrawable(new Color((int)CacheColor(picker.Context, colorResourceId)));
+                    ColorDrawable colorDrawable = new ColorDrawable(CacheColor(picker.Context, colorResourceId));
                     field.Set(picker, colorDrawable);
                     picker.Invalidate();
                 }
@@ -117,7 +117,7 @@ namespace AldeVia.AndroidLibrary.Util
 
                     // Button tint is available only from Lollipop; older devices get the highlight
                     // colour alone.
-                    if ((int)Build.VERSION.SdkInt >= (int)BuildVersionCodes.Lollipop)
+                    if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
                     {
                         radioButton.ButtonTintList = ColorStateList.ValueOf(color);
                     }
@@ -139,7 +139,7 @@ namespace AldeVia.AndroidLibrary.Util
                 {
                     Color color = CacheColor(checkBox.Context, colorResourceId);
 
-                    if ((int)Build.VERSION.SdkInt >= (int)BuildVersionCodes.Lollipop)
+                    if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
                     {
                         checkBox.ButtonTintList = ColorStateList.ValueOf(color);
                     }
