@@ -12,9 +12,9 @@ namespace BrireZo.Mobile.Domain
         /// </summary>
         public static Task UploadBlob(string sasUrl, byte[] byteArray)
         {
-            var docyBlob = new CloudBlockBlob(new Uri(sasUrl));
+            var blob = new CloudBlockBlob(new Uri(sasUrl));
 
-            return docyBlob.UploadFromByteArrayAsync(byteArray, 0, byteArray.Length);
+            return blob.UploadFromByteArrayAsync(byteArray, 0, byteArray.Length);
         }
 
         public static void UploadBlob(string path, Action<bool> callback)

@@ -42,12 +42,12 @@ namespace Checkinatwork.Mobile.Domain
 
                     // Only the calendar-day comparison below uses this. The timestamp is not sent
                     // to the server.
-                    var localTimestampUtc = DateTimeOffset.Now;
+                    var now = DateTimeOffset.Now;
 
                     // A code with no timestamp (DateTime.MinValue) counts as today. Otherwise its
                     // local day is compared with the device's current day, so a code queued
                     // yesterday and sent today goes out with istoday=False.
-                    var istoday = code.Timestamp > DateTime.MinValue ? code.Timestamp.LocalAsOffset().IsOnSameDay(localTimestampUtc) : true;
+                    var istoday = code.Timestamp > DateTime.MinValue ? code.Timestamp.LocalAsOffset().IsOnSameDay(now) : true;
 
                     var resource = string.Empty;
 
