@@ -137,8 +137,7 @@ namespace BrireZo.Mobile.Domain
                 if (processed || progressTimeout <= 0)
                 {
                     progressTimer.Dispose();
-                    var t = processed ? "File was processed." : "Process timed out (took >60s)";
-                    Log(t);
+                    Log(processed ? "File was processed." : "Process timed out (took >60s)");
                     listener.UploadCompleted(processed ? resultDocument : default(T));
                 }
             }, null, TimeSpan.FromSeconds(2), TimeSpan.FromSeconds(2));
@@ -190,14 +189,14 @@ namespace BrireZo.Mobile.Domain
 
                 // The temp document's Path holds the upload URL. It is cleared before the confirm
                 // call so that the URL is not sent back.
-                var id = tempDocument.Path;
+                var sasUrl = tempDocument.Path;
                 tempDocument.Path = null;
                 tempDocument.TimeStamp = DateTimeOffset.Now;
                 tempDocument.FileSize = imageBytes.Length;
                 tempDocument.ObjectId = uploadRequest.ObjectId;
 
                 Log("Uploading to Azure");
-                await AzureDomain.UploadBlob(id, imageBytes);
+                await AzureDomain.UploadBlob(sasUrl, imageBytes);
                 Log("Upload to Azure completed");
 
                 Log("Confirming to BrireZo");

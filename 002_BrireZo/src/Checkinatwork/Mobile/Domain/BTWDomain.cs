@@ -21,8 +21,7 @@ namespace Checkinatwork.Mobile.Domain
                     var client = new RestClient(Api.CheckInAtWork);
                     // isRrn is formatted with bool.ToString, so it is sent as "True" or "False".
                     var request = new RestRequest(string.Format("api/ciaw/v1/btw/list?isRrn={0}", isRrn), Method.POST);
-                    var buildSerializer = request.JsonSerializer;
-                    var restSerializedBody = buildSerializer.Serialize(filter);
+                    var restSerializedBody = request.JsonSerializer.Serialize(filter);
 
                     request.RequestFormat = DataFormat.Json;
                     // Clears whatever the request added before the JSON body is attached, so the
@@ -76,8 +75,7 @@ namespace Checkinatwork.Mobile.Domain
                 {
                     var client = new RestClient(Api.CheckInAtWork);
                     var request = new RestRequest("api/ciaw/v1/btw/validate", Method.POST);
-                    var buildSerializer = request.JsonSerializer;
-                    var restSerializedBody = buildSerializer.Serialize(btw);
+                    var restSerializedBody = request.JsonSerializer.Serialize(btw);
 
                     request.RequestFormat = DataFormat.Json;
                     request.Parameters.Clear();
@@ -124,8 +122,7 @@ namespace Checkinatwork.Mobile.Domain
                 {
                     var client = new RestClient(Api.CheckInAtWork);
                     var request = new RestRequest("api/ciaw/v1/btw", Method.POST);
-                    var buildSerializer = request.JsonSerializer;
-                    var restSerializedBody = buildSerializer.Serialize(btw);
+                    var restSerializedBody = request.JsonSerializer.Serialize(btw);
 
                     request.RequestFormat = DataFormat.Json;
                     request.Parameters.Clear();
