@@ -1277,22 +1277,22 @@ namespace MobileClocking.Domain
 
             if (!string.IsNullOrWhiteSpace(info.AppVersion))
             {
-                client.AddDefaultHeader("ExtraInfo-AppVersion", info.AppVersion);
+                client.AddDefaultHeader(MobileClockingDeviceInfo.APPVERSIONNAME, info.AppVersion);
             }
 
             if (!string.IsNullOrWhiteSpace(info.Device))
             {
-                client.AddDefaultHeader("ExtraInfo-Device", info.Device);
+                client.AddDefaultHeader(MobileClockingDeviceInfo.DEVICENAME, info.Device);
             }
 
             if (!string.IsNullOrWhiteSpace(info.OsVersion))
             {
-                client.AddDefaultHeader("ExtraInfo-OsVersion", info.OsVersion);
+                client.AddDefaultHeader(MobileClockingDeviceInfo.OSVERSIONNAME, info.OsVersion);
             }
 
             if (!string.IsNullOrWhiteSpace(info.SerialNumber))
             {
-                client.AddDefaultHeader("ExtraInfo-SerialNumber", info.SerialNumber);
+                client.AddDefaultHeader(MobileClockingDeviceInfo.SERIALNUMBERNAME, info.SerialNumber);
             }
         }
 	}

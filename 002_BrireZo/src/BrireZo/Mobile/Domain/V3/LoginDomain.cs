@@ -73,14 +73,13 @@ namespace BrireZo.Mobile.Domain.V3
                                 {
                                     Caller = new Caller() {IsSuperAdmin = v3Caller.IsSuperAdmin, LoginName = v3Caller.Login, CompanyName = v3Caller.Company, Privileges = ConvertPrivileges(v3Caller.Privileges)}
                                 };
-                                // 1000001 and 1000008 are checked as raw ints because Privileges
-                                // holds converted PrivilegeEnum values; either one also grants
-                                // 3000131.
-                                if (caller.Caller.Privileges.Contains(1000001)|| caller.Caller.Privileges.Contains(1000008)) // adding DayOverviewAdvanced if DayOverview is appended, same for trips
+                                // Privileges holds converted PrivilegeEnum values as ints;
+                                // either one of these also grants Manage_AccessControl.
+                                if (caller.Caller.Privileges.Contains((int)PrivilegeEnum.DayOverview)|| caller.Caller.Privileges.Contains((int)PrivilegeEnum.Location_DayOverview_Advanced)) // adding DayOverviewAdvanced if DayOverview is appended, same for trips
                                 {
-                                    // Add does not check for duplicates, so 3000131 can appear
-                                    // twice if the server already granted it.
-                                    caller.Caller.Privileges.Add(3000131);
+                                    // Add does not check for duplicates, so Manage_AccessControl
+                                    // can appear twice if the server already granted it.
+                                    caller.Caller.Privileges.Add((int)PrivilegeEnum.Manage_AccessControl);
                                 }
                                 loginFinished(caller);
                             }
