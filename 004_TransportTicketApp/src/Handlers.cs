@@ -9,26 +9,26 @@ namespace TransportTicketApp
     /// </summary>
     public class LatitudePropertyBehavior : IPropertyBehavior
     {
-        public ILocationRequiredHandler DisplayErrorAction { get; set; }
+        public ILocationRequiredHandler LocationRequiredHandler { get; set; }
         public IPropertiesContainer PropertiesContainer { get; set; }
         public bool IsValid { get; set; } = true;
 
-        public LatitudePropertyBehavior(ILocationRequiredHandler displayError)
+        public LatitudePropertyBehavior(ILocationRequiredHandler locationRequiredHandler)
         {
-            this.DisplayErrorAction = displayError;
+            this.LocationRequiredHandler = locationRequiredHandler;
         }
 
         public void ClearErrors() { IsValid = true; }
         public void DisplayError(string error)
         {
-            DisplayErrorAction?.OnLocationRequired();
+            LocationRequiredHandler?.OnLocationRequired();
             IsValid = false;
         }
         public object Get()
         {
             if(TransportTicketApplication.LastLocation == null)
             {
-                DisplayErrorAction?.OnLocationRequired();
+                LocationRequiredHandler?.OnLocationRequired();
                 IsValid = false;
             }
             // With no location this returns 0, which gives a value of 0 rather than an empty one.
@@ -44,26 +44,26 @@ namespace TransportTicketApp
     /// </summary>
     public class LongitudePropertyBehavior : IPropertyBehavior
     {
-        public ILocationRequiredHandler DisplayErrorAction { get; set; }
+        public ILocationRequiredHandler LocationRequiredHandler { get; set; }
         public IPropertiesContainer PropertiesContainer { get; set; }
         public bool IsValid { get; set; } = true;
 
-        public LongitudePropertyBehavior(ILocationRequiredHandler displayError)
+        public LongitudePropertyBehavior(ILocationRequiredHandler locationRequiredHandler)
         {
-            this.DisplayErrorAction = displayError;
+            this.LocationRequiredHandler = locationRequiredHandler;
         }
 
         public void ClearErrors() { IsValid = true; }
         public void DisplayError(string error)
         {
-            DisplayErrorAction?.OnLocationRequired();
+            LocationRequiredHandler?.OnLocationRequired();
             IsValid = false;
         }
         public object Get()
         {
             if(TransportTicketApplication.LastLocation == null)
             {
-                DisplayErrorAction?.OnLocationRequired();
+                LocationRequiredHandler?.OnLocationRequired();
                 IsValid = false;
             }
             // Unlike the latitude, this returns null when no location is known.

@@ -289,8 +289,8 @@ namespace TransportTicketApp.Pages
                 return;
             }
 
-            Callback<TransportTicketLoadRegistration> c = new SaveCallback<TransportTicketLoadRegistration>(Activity, EditPropertyInfo, m => m.Id);
-            c.Done(reg =>
+            Callback<TransportTicketLoadRegistration> callback = new SaveCallback<TransportTicketLoadRegistration>(Activity, EditPropertyInfo, m => m.Id);
+            callback.Done(reg =>
             {
                 // The save callback may arrive off the UI thread, so closing the screen is
                 // marshalled back to it.
@@ -300,7 +300,7 @@ namespace TransportTicketApp.Pages
                 });
             });
             new TransportTicketRegistrationDomain()
-                .Save(Model, TransportTicketRegistrationType.LoadRegistration, c);
+                .Save(Model, TransportTicketRegistrationType.LoadRegistration, callback);
         }
 
         private bool _isCreating = false;

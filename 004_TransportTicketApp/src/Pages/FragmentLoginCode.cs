@@ -42,7 +42,7 @@ namespace TransportTicketApp.Pages
 
             // The binding has no properties container, so the model comes only from SetModel in
             // OnResume and validation errors are shown through this binding.
-            EditPropertyInfo = new EditPropertyInfo<UidLoginVm>((IPropertiesContainer)null)
+            EditPropertyInfo = new EditPropertyInfo<UidLoginVm>(null)
             {
                 { m => m.LoginCode, new TextViewPropertyBehavior(_txtLoginCode, TextViewPropertyBehavior.TextViewDataType.String) }
             };
@@ -86,17 +86,17 @@ namespace TransportTicketApp.Pages
                 {
                     // This stays null when the call succeeds without a user, and the next step
                     // then gets no preselected code.
-                    TransportTicketApp.Domain.LoginCode m = null;
+                    TransportTicketApp.Domain.LoginCode loginCode = null;
                     if (user != null)
                     {
                         // constructs a login code and sets code
-                        m = new TransportTicketApp.Domain.LoginCode { Code = user.VerificationCode };
+                        loginCode = new TransportTicketApp.Domain.LoginCode { Code = user.VerificationCode };
                         // creates the login code with the data access
-                        new LoginCodeDa().Add(m);
+                        new LoginCodeDa().Add(loginCode);
                     }
 
                     // sends the code to next page
-                    LoadFragment(new FragmentLoginUser(m), addToBackStack: false);
+                    LoadFragment(new FragmentLoginUser(loginCode), addToBackStack: false);
                 });
 
             // get the customers by the verification code

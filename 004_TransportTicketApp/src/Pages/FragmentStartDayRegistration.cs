@@ -167,14 +167,14 @@ namespace TransportTicketApp.Pages
         /// </summary>
         private void SaveRegistration(TransportTicket ticket)
         {
-            var e = new TransportTicketStartDayRegistration
+            var registration = new TransportTicketStartDayRegistration
             {
                 TransportTicketId = ticket.Id
             };
 
             // Copies the screen values onto the new registration; validation state comes from this
             // same update, so IsValid must be checked after it.
-            EditPropertyInfo.UpdateModel(e);
+            EditPropertyInfo.UpdateModel(registration);
 
             // An invalid form stops here with nothing sent, even though a new ticket may already
             // have been created above.
@@ -188,7 +188,7 @@ namespace TransportTicketApp.Pages
                 });
             });
 
-            new TransportTicketRegistrationDomain().Save(e, TransportTicketRegistrationType.StartDay, cb);
+            new TransportTicketRegistrationDomain().Save(registration, TransportTicketRegistrationType.StartDay, cb);
         }
     }
 }
