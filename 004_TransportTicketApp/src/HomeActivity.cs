@@ -118,10 +118,9 @@ namespace TransportTicketApp
                 })
                 .SubscribeLoadable(this);
 
-            var tDom = new TransportTicketDomain();
             // Asks for today's ticket by local date, company and user type;
             // TransportTicketUserType must have a value or .Value throws.
-            tDom.GetByDateAndCompanyId(DateTime.Now.Date, TransportTicketApplication.TransportTicketCompany.Id, TransportTicketApplication.TransportTicketUserType.Value, callback);
+            new TransportTicketDomain().GetByDateAndCompanyId(DateTime.Now.Date, TransportTicketApplication.TransportTicketCompany.Id, TransportTicketApplication.TransportTicketUserType.Value, callback);
         }
 
         private void ShowDialogNoOptions()
@@ -129,10 +128,10 @@ namespace TransportTicketApp
             var builder = new AlertDialog.Builder(this);
             builder.SetTitle(GetString(Resource.String.alert_date_finished_title))
                 .SetMessage(GetString(Resource.String.alert_date_finished_message))
-                .SetPositiveButton(GetString(Resource.String.ok), (EventHandler<DialogClickEventArgs>)((senderAlert, args) =>
+                .SetPositiveButton(GetString(Resource.String.ok), (senderAlert, args) =>
                 {
                     this.OnBackPressed();
-                }));
+                });
             var dialog = builder.Create();
             dialog.Show();
         }

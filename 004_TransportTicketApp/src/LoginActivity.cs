@@ -91,8 +91,7 @@ namespace TransportTicketApp
                 return;
             }
 
-            var da = new LoginCodeDa();
-            var loginCodes = da.Get();
+            var loginCodes = new LoginCodeDa().Get();
 
             // With login codes saved on the device the user is picked from them; otherwise a code
             // has to be entered.

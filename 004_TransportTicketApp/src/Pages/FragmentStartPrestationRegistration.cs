@@ -58,7 +58,7 @@ namespace TransportTicketApp.Pages
             }
 
 
-            var epi = new EditPropertyInfo<TransportTicketStartPrestationRegistration>(new PropertiesContainer(RegistrationActivity.ContentContainer))
+            EditPropertyInfo = new EditPropertyInfo<TransportTicketStartPrestationRegistration>(new PropertiesContainer(RegistrationActivity.ContentContainer))
                 { { m => m.TimeStamp, new TextViewPropertyBehavior(_txtTimeStamp, TextViewPropertyBehavior.TextViewDataType.TimeStamp) }
                 , { m => m.WorkplaceNumber, new TextViewPropertyBehavior(_txtWorkplaceNumber, TextViewPropertyBehavior.TextViewDataType.Code) }
                 , { m => m.MachineNumber, new TextViewPropertyBehavior(_txtMachineNumber, TextViewPropertyBehavior.TextViewDataType.Code, false) }
@@ -68,7 +68,6 @@ namespace TransportTicketApp.Pages
                 , { m => m.Longitude, new LongitudePropertyBehavior(this) }
                 , { m => m.SubmitTimeStamp, new TimeStampPropertyBehavior() }
                 , { m => m.Attachment, new ImagePropertyBehavior(GetImageOptions()) } };
-            EditPropertyInfo = epi;
             return v;
         }
 
@@ -108,12 +107,12 @@ namespace TransportTicketApp.Pages
 
             if (!EditPropertyInfo.IsValid) return;
 
-            var cb = new SaveCallback<TransportTicketStartPrestationRegistration>(Activity as Activity, EditPropertyInfo, m => m.Id)
+            var cb = new SaveCallback<TransportTicketStartPrestationRegistration>(Activity, EditPropertyInfo, m => m.Id)
                 .Done((reg) =>
                 {
                     // The save callback may finish off the UI thread, so navigation back is
                     // marshalled onto it.
-                    RunOnUiThread(() => { ((Activity)(Activity)).OnBackPressed(); });
+                    RunOnUiThread(() => { Activity.OnBackPressed(); });
                 });
 
             new TransportTicketRegistrationDomain().Save(Model, TransportTicketRegistrationType.StartPrestation, cb);

@@ -80,7 +80,7 @@ namespace TransportTicketApp.Pages
                 .Done(loads => 
                 {
                     _loads = loads;
-                    RunOnUiThread((Action)(() => {
+                    RunOnUiThread(() => {
                         // With no open loads no adapter is set and the spinner shows the
                         // no_open_loads message instead of an empty list.
                         if (loads.Any())
@@ -92,7 +92,7 @@ namespace TransportTicketApp.Pages
                             new SpinnerArrayAdapterPropertyBehavior<TransportTicketLoadRegistration>(_ddlTicketNumber, Resource.Layout.simple_spinner, Resource.Id.txt_content)
                                 .DisplayError(GetString(Resource.String.no_open_loads));
                         }
-                    }));
+                    });
                 });
 
             // Without a current transport ticket there is nothing to unload against, so the
