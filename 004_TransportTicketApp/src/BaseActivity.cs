@@ -55,7 +55,7 @@ namespace TransportTicketApp
             base.OnStart();
             // Registered only while visible; OnStop must unregister this same instance or the
             // receiver leaks.
-            RegisterReceiver(Receiver, new IntentFilter("android.location.PROVIDERS_CHANGED"));
+            RegisterReceiver(Receiver, new IntentFilter(LocationManager.ProvidersChangedAction));
         }
 
         protected override void OnStop()
@@ -167,7 +167,7 @@ namespace TransportTicketApp
 
         public bool IsLocationDisabled()
         {
-            var locationManager = (LocationManager)GetSystemService("location");
+            var locationManager = (LocationManager)GetSystemService(LocationService);
             var gps_enabled = locationManager.IsProviderEnabled(LocationManager.GpsProvider);
             var network_enabled = locationManager.IsProviderEnabled(LocationManager.NetworkProvider);
             // Location counts as disabled only when both GPS and network providers are off; either

@@ -79,7 +79,7 @@ namespace TransportTicketApp
             // GPS is switched back on.
             var locationBroadcastReceiver = new LocationBroadcastReceiver(() => StartLocationService());
             var filter = new IntentFilter();
-            filter.AddAction("android.location.PROVIDERS_CHANGED");
+            filter.AddAction(LocationManager.ProvidersChangedAction);
             RegisterReceiver(locationBroadcastReceiver, filter);
         }
 
